@@ -1,0 +1,462 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using System.Xml;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Audio;
+using PerfectGameEngine.ParticleSystem;
+using BloomPostprocess;
+using PerfectGameEngine;
+using AdvanceMath;
+using AdvanceMath.Geometry2D;
+using Physics2DDotNet;
+using Physics2DDotNet.Shapes;
+
+namespace TheGame
+{
+    /// <summary>
+    /// Writes and reads one level as XML: ground nodes, ground lines, every entity tagged by its
+    /// full type name, and the sea level.
+    /// </summary>
+    class SaveManager
+    {
+        /// <summary>
+        /// Pauses the world while writing and unpauses afterwards; if a write throws, the world
+        /// stays paused and the file is left open.
+        /// </summary>
+        public static void save(string filename)
+        {
+            World.Instance.Paused = true;
+            // Names must be unique before writing, because ground lines and plants refer to nodes
+            // and lines by name when the file is loaded.
+            World.Instance.generateUniqueNames();
+
+            XmlTextWriter x = new XmlTextWriter(filename, null);
+            x.WriteStartDocument();
+            x.Formatting = Formatting.Indented;
+            // Ground, entity and sea sections all sit under one root element, and load finds them
+            // by tag name anywhere in the document.
+            x.WriteStartElement("root");
+
+            // save ground nodes and lines
+            x.WriteStartElement("GroundNodes");
+            x.WriteComment("dummy"); // Need to have a comment otherwise the element will skip another tag when saving for some reason!
+            List<GroundNode> gns = World.Instance.getGroundNodes();
+            foreach (GroundNode gn in gns)
+            {
+                gn.save(x);
+            }
+            x.WriteEndElement();
+            x.WriteStartElement("GroundLines");
+            x.WriteComment("dummy");
+            List<GroundLine> gls = World.Instance.getGroundLines();
+            foreach (GroundLine gl in gls)
+            {
+                gl.save(x);
+            }
+            x.WriteEndElement();
+
+            // save ents
+            x.WriteStartElement("Entities");
+            x.WriteComment("dummy");
+            List<Entity> ents = World.Instance.getAllEnts();
+            foreach (Entity e in ents)
+            {
+                // The element name is the runtime type name, such as "TheGame.Piece", and load
+                // looks entities up by exactly that string. Renaming or moving a class to another
+                // namespace orphans its saved data.
+                x.WriteStartElement(e.GetType().ToString());
+                e.save(x);
+                x.WriteEndElement();
+            }
+            x.WriteEndElement();
+
+            // Save other stuff
+            x.WriteStartElement("Sea");
+            // Stored inside "Sea", which load reads back as the first float of that element.
+            XmlHelpWriter.write<float>(x, "WaterLevel", Sea.Instance.Level);
+            x.WriteEndElement();
+
+            x.WriteFullEndElement();
+            x.Close();
+            World.Instance.Paused = false;
+        }
+
+
+        /// <summary>
+        /// Rebuilds the level from a file. If the file cannot be parsed the method returns before
+        /// reset, so the current world is left untouched.
+        /// </summary>
+        public static void load(string filename)
+        {
+            Logger.Instance.log("Trying to load " + filename);
+            XmlDocument xmlDocument = new XmlDocument();
+            // With no resolver, external entities and DTDs referenced by the file are not fetched
+            // while parsing.
+            xmlDocument.XmlResolver = null;
+            try
+            {
+                xmlDocument.Load(filename);
+            }
+            catch (Exception ex)
+            {
+                return;
+            }
+
+            // Clears the world only after the document has parsed, so a bad file never leaves an
+            // empty level.
+            World.Instance.reset();
+            World.Instance.CenterOfTheWorld = new Vector2(100, 10000);
+            World.Instance.Paused = true;
+            XmlNodeList xmlNodeList;
+            XmlNodeList xmlNodeListCopy;
+            XmlNodeList nodesList;
+            XmlNodeList linesList;
+
+            // Nodes must be created before lines, because each line looks up its two end nodes by
+            // the names restored here.
+            nodesList = xmlDocument.GetElementsByTagName("GroundNode");
+            foreach (XmlNode nodes in nodesList)
+            {
+                // Get data for the nodes
+                xmlNodeListCopy = nodes.ChildNodes;
+                // Every element below resets the reader before its first read, which suggests the
+                // reader keeps a running position. The reads then have to follow the exact order
+                // the matching save wrote.
+                XmlHelpReader.reset(); // Important!!!
+                float x = XmlHelpReader.readFloat(xmlNodeListCopy);
+                float y = XmlHelpReader.readFloat(xmlNodeListCopy);
+                string name = XmlHelpReader.readString(xmlNodeListCopy);
+
+                // Create nodes and add them to the world
+                GroundNode g1 = GroundFactory.Instance.createGroundNode(x, y);
+                g1.Name = name;
+            }
+
+            // Iterate the lines
+            linesList = xmlDocument.GetElementsByTagName("GroundLine");
+            foreach (XmlNode lines in linesList)
+            {
+                // Get data for the lines
+                xmlNodeListCopy = lines.ChildNodes;
+                XmlHelpReader.reset();
+                string startName = XmlHelpReader.readString(xmlNodeListCopy);
+                string endName = XmlHelpReader.readString(xmlNodeListCopy);
+                string gLnName = XmlHelpReader.readString(xmlNodeListCopy);
+                // Stored as an int, so reordering the LineType enum changes how old files load.
+                GroundLine.LineType lineType = (GroundLine.LineType)XmlHelpReader.readInt(xmlNodeListCopy);
+
+                // Create lines and add them to the world
+                GroundNode g1 = World.Instance.getGroundNode(startName);
+                GroundNode g2 = World.Instance.getGroundNode(endName);
+                GroundLine gLn = GroundFactory.Instance.createGroundLine(g1, g2, lineType);
+                gLn.Name = gLnName;
+            }
+
+
+
+
+            XmlNodeList xmLNodeList;
+
+
+            xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.Player");
+            foreach (XmlNode node in xmlNodeList)
+            {
+                xmLNodeList = node.ChildNodes;
+                XmlHelpReader.reset();
+                // Entities are built at 0,0 and then moved and configured by their own load.
+                Player p = GameEntityFactory.Instance.createPlayer(0, 0);
+                p.load(xmLNodeList);
+            }
+
+            xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.Filur");
+            foreach (XmlNode node in xmlNodeList)
+            {
+                xmLNodeList = node.ChildNodes;
+                XmlHelpReader.reset();
+                Filur filur = GameEntityFactory.Instance.createFilur(0, 0);
+                if (filur != null)
+                {
+                    filur.load(xmLNodeList);
+                }
+            }
+
+            xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.Elk");
+            foreach (XmlNode node in xmlNodeList)
+            {
+                xmLNodeList = node.ChildNodes;
+                XmlHelpReader.reset();
+                Elk elk = GameEntityFactory.Instance.createElk(0, 0);
+                if (elk != null)
+                {
+                    elk.load(xmLNodeList);
+                }
+            }
+
+            xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.Snail");
+            foreach (XmlNode node in xmlNodeList)
+            {
+                xmLNodeList = node.ChildNodes;
+                XmlHelpReader.reset();
+                Snail snail = GameEntityFactory.Instance.createSnail(0, 0);
+                if (snail != null)
+                {
+                    snail.load(xmLNodeList);
+                }
+            }
+
+            xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.Bird");
+            foreach (XmlNode node in xmlNodeList)
+            {
+                xmLNodeList = node.ChildNodes;
+                XmlHelpReader.reset();
+                Bird bird = GameEntityFactory.Instance.createBird(0, 0);
+                if (bird != null)
+                {
+                    bird.load(xmLNodeList);
+                }
+            }
+
+            xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.Devo");
+            foreach (XmlNode node in xmlNodeList)
+            {
+                xmLNodeList = node.ChildNodes;
+                XmlHelpReader.reset();
+                Devo devo = GameEntityFactory.Instance.createDevo(0, 0);
+                if (devo != null)
+                {
+                    devo.load(xmLNodeList);
+                }
+            }
+
+            xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.MoveableObject");
+            foreach (XmlNode node in xmlNodeList)
+            {
+                xmLNodeList = node.ChildNodes;
+                XmlHelpReader.reset();
+                // The type is read before construction because the factory needs it, and the same
+                // reader position then continues into load. This only works if the object writes
+                // its type first.
+                MoveableObject.ObjectType objType = (MoveableObject.ObjectType)XmlHelpReader.readInt(xmLNodeList);
+                MoveableObject mo = GameEntityFactory.Instance.createMoveableObject(0, 0, objType);
+                if (mo != null)
+                {
+                    mo.load(xmLNodeList);
+                }
+            }
+
+            xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.Boat");
+            foreach (XmlNode node in xmlNodeList)
+            {
+                xmLNodeList = node.ChildNodes;
+                XmlHelpReader.reset();
+                Boat boat = GameEntityFactory.Instance.createBoat(0, 0);
+                boat.load(xmLNodeList);
+            }
+
+            xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.Seed");
+            foreach (XmlNode node in xmlNodeList)
+            {
+                xmLNodeList = node.ChildNodes;
+                XmlHelpReader.reset();
+                Seed.SeedType type = (Seed.SeedType)XmlHelpReader.readInt(xmLNodeList);
+                Seed s = GameEntityFactory.Instance.createSeed(0, 0, type);
+                s.load(xmLNodeList);
+            }
+
+            xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.Fruit");
+            foreach (XmlNode node in xmlNodeList)
+            {
+                xmLNodeList = node.ChildNodes;
+                XmlHelpReader.reset();
+                Fruit.FruitType type = (Fruit.FruitType)XmlHelpReader.readInt(xmLNodeList);
+                Fruit s = GameEntityFactory.Instance.createFruit(0, 0, type);
+                if (s != null)
+                {
+                    s.load(xmLNodeList);
+                }
+            }
+
+            xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.Cloud");
+            foreach (XmlNode node in xmlNodeList)
+            {
+                xmLNodeList = node.ChildNodes;
+                XmlHelpReader.reset();
+                int type = XmlHelpReader.readInt(xmLNodeList);
+                Cloud m = GameEntityFactory.Instance.createCloud(0, 0, type);
+                m.load(xmLNodeList);
+            }
+
+            xmlNodeList = xmlDocument.GetElementsByTagName("PerfectGameEngine.HelpSign");
+            foreach (XmlNode node in xmlNodeList)
+            {
+                xmLNodeList = node.ChildNodes;
+                XmlHelpReader.reset();
+                string text = XmlHelpReader.readString(xmLNodeList);
+                HelpSign s = GameEntityFactory.Instance.createHelpSign(0, 0, text);
+                s.load(xmLNodeList);
+            }
+
+            xmlNodeList = xmlDocument.GetElementsByTagName("PerfectGameEngine.GroundSafeZone");
+            foreach (XmlNode node in xmlNodeList)
+            {
+                xmLNodeList = node.ChildNodes;
+                XmlHelpReader.reset();
+                GroundSafeZone s = GameEntityFactory.Instance.createGroundSafeZone(0, 0);
+                s.load(xmLNodeList);
+            }
+
+            xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.Flower");
+            foreach (XmlNode node in xmlNodeList)
+            {
+                xmLNodeList = node.ChildNodes;
+                XmlHelpReader.reset();
+                // A flower is placed on a ground line found by name, so ground lines must already
+                // exist at this point.
+                GroundLine gl = World.Instance.getGroundLine(XmlHelpReader.readString(xmLNodeList));
+                float position = XmlHelpReader.readFloat(xmLNodeList);
+                Plant plant = GameEntityFactory.Instance.createSimpleFlower(gl, position);
+                if (plant != null)
+                {
+                    plant.load(xmLNodeList);
+                }
+            }
+
+            xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.Grass");
+            foreach (XmlNode node in xmlNodeList)
+            {
+                xmLNodeList = node.ChildNodes;
+                XmlHelpReader.reset();
+                var grassType = (Grass.GrassType)XmlHelpReader.readInt(xmLNodeList);
+                GroundLine gl = World.Instance.getGroundLine(XmlHelpReader.readString(xmLNodeList));
+                float position = XmlHelpReader.readFloat(xmLNodeList);
+                Grass grass2 = GameEntityFactory.Instance.createGrass(gl, position, grassType);
+                if (grass2 != null)
+                {
+                    grass2.load(xmLNodeList);
+                }
+            }
+
+            xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.WaterTap");
+            foreach (XmlNode node in xmlNodeList)
+            {
+                xmLNodeList = node.ChildNodes;
+                XmlHelpReader.reset();
+                var obj = GameEntityFactory.Instance.createWaterTap(0, 0);
+                obj.load(xmLNodeList);
+            }
+
+            // Runs one zero-length world update after the earlier entities and before trees are
+            // created.
+            World.Instance.update(0);
+
+            xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.Tree");
+            foreach (XmlNode node in xmlNodeList)
+            {
+                xmLNodeList = node.ChildNodes;
+                XmlHelpReader.reset();
+                // The tree kind is stored and read as a fruit type.
+                var treeType = (Fruit.FruitType)XmlHelpReader.readInt(xmLNodeList);
+                GroundLine gl = World.Instance.getGroundLine(XmlHelpReader.readString(xmLNodeList));
+                float position = XmlHelpReader.readFloat(xmLNodeList);
+                Tree tree = GameEntityFactory.Instance.createTree(gl, position, treeType);
+                if (tree != null)
+                {
+                    tree.load(xmLNodeList);
+                }
+            }
+
+            // Pieces are created before the tower; Piece.load restores the onTower flag, which
+            // later decides whether other pieces stick.
+            xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.Piece");
+            foreach (XmlNode node in xmlNodeList)
+            {
+                xmLNodeList = node.ChildNodes;
+                XmlHelpReader.reset();
+                var type = XmlHelpReader.readInt(xmLNodeList);
+                var v = GameEntityFactory.Instance.createPiece(0, 0, (GameEntityFactory.PieceType)type);
+                v.load(xmLNodeList);
+            }
+            
+            xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.Tower");
+            foreach (XmlNode node in xmlNodeList)
+            {
+                xmLNodeList = node.ChildNodes;
+                XmlHelpReader.reset();
+                var v = GameEntityFactory.Instance.createTower(0, 0);
+                v.load(xmLNodeList);
+            }
+
+            xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.Door");
+            foreach (XmlNode node in xmlNodeList)
+            {
+                xmLNodeList = node.ChildNodes;
+                XmlHelpReader.reset();
+                var v = GameEntityFactory.Instance.createDoor(0, 0);
+                v.load(xmLNodeList);
+            }
+
+            xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.FinalDoor");
+            foreach (XmlNode node in xmlNodeList)
+            {
+                xmLNodeList = node.ChildNodes;
+                XmlHelpReader.reset();
+                var v = GameEntityFactory.Instance.createFinalDoor(0, 0);
+                v.load(xmLNodeList);
+            }
+
+            xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.Moon");
+            foreach (XmlNode node in xmlNodeList)
+            {
+                xmLNodeList = node.ChildNodes;
+                XmlHelpReader.reset();
+                var v = GameEntityFactory.Instance.createMoon(0, 0);
+                v.load(xmLNodeList);
+            }
+
+            xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.MoonSign");
+            foreach (XmlNode node in xmlNodeList)
+            {
+                xmLNodeList = node.ChildNodes;
+                XmlHelpReader.reset();
+                var v = GameEntityFactory.Instance.createMoonSign(0, 0);
+                v.load(xmLNodeList);
+            }
+
+            xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.CreatureSpawner");
+            foreach (XmlNode node in xmlNodeList)
+            {
+                xmLNodeList = node.ChildNodes;
+                XmlHelpReader.reset();
+                var type = (CreatureSpawner.CreatureType)XmlHelpReader.readInt(xmLNodeList);
+                var v = GameEntityFactory.Instance.createCreatureSpawner(0, 0, type);
+                v.load(xmLNodeList);
+            }
+
+            // Save writes exactly one Sea element. Should several appear, the last one read sets
+            // the level.
+            xmlNodeList = xmlDocument.GetElementsByTagName("Sea");
+            foreach (XmlNode node in xmlNodeList)
+            {
+                xmLNodeList = node.ChildNodes;
+                XmlHelpReader.reset();
+                Sea.Instance.Level = XmlHelpReader.readFloat(xmLNodeList);
+            }
+
+            // postLoad runs only after every entity exists, so a hook can refer to entities that
+            // were loaded later in the file.
+            List<Entity> ents = World.Instance.getAllEnts();
+            foreach (Entity ent in ents)
+            {
+                ent.postLoad();
+            }
+
+            World.Instance.Paused = false;
+            Logger.Instance.log("Loading finished!");
+        }
+    }
+}

@@ -4,7 +4,6 @@ using AdvanceMath;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
-using PerfectGameEngine.Rendering;
 using PerfectGameEngine;
 
 namespace TheGame

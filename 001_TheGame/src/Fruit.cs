@@ -1,7 +1,6 @@
 using PerfectGameEngine;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using PerfectGameEngine.Rendering;
 using System.Xml;
 
 

@@ -100,7 +100,7 @@ namespace TheGame
             HelpManager.Instance.setGraphicsDevices(m_spriteBatch, Content);
 
             // After a device reset the bloom component is built again.
-            m_graphicsDeviceManager.DeviceReset += new EventHandler(m_graphicsDeviceManager_DeviceReset);
+            m_graphicsDeviceManager.DeviceReset += m_graphicsDeviceManager_DeviceReset;
         }
 
         protected void m_graphicsDeviceManager_DeviceReset(object o, EventArgs args)

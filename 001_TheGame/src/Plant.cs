@@ -36,7 +36,7 @@ namespace TheGame
         /// death 70–90, so each falls in a range at or after the one before.
         /// </summary>
         protected float m_deathAge = 70f + (((float)Helper.random.NextDouble()) * 20f);
-        protected Microsoft.Xna.Framework.Graphics.Color m_color;
+        protected Microsoft.Xna.Framework.Color m_color;
         protected GroundLine m_groundLine;
         protected float m_groundAngle;
         protected int m_nr;
@@ -130,7 +130,7 @@ namespace TheGame
             m_maxSize = 0f;
             m_nr = 0;
             m_phase = Phase.GROW;
-            m_color = Microsoft.Xna.Framework.Graphics.Color.White;
+            m_color = Microsoft.Xna.Framework.Color.White;
             m_colorTheme = ColorTheme.TEST;
         }
 
@@ -156,28 +156,28 @@ namespace TheGame
                 float b = (float)(Helper.random.NextDouble() * 0.5 + 0.5);
                 // Red can go above 1 (up to 1.25), so blue (1 - r) can go below 0; the Color
                 // constructor takes care of out-of-range values.
-                m_color = new Microsoft.Xna.Framework.Graphics.Color(new Vector4(r, g, 1f - (r), 1f));
+                m_color = new Microsoft.Xna.Framework.Color(new Vector4(r, g, 1f - (r), 1f));
             }
             else if (m_colorTheme == ColorTheme.ICE)
             {
                 float r = 1f - (float)(Helper.random.NextDouble() * 0.5 + 0.5);
                 float g = (float)(Helper.random.NextDouble() * 0.5 + 0.5);
                 float b = (float)(Helper.random.NextDouble() * 0.5 + 0.5);
-                m_color = new Microsoft.Xna.Framework.Graphics.Color(new Vector4(1f - (b), g, b, 1f));
+                m_color = new Microsoft.Xna.Framework.Color(new Vector4(1f - (b), g, b, 1f));
             }
             else if (m_colorTheme == ColorTheme.VELVET)
             {
                 float r = (float)(Helper.random.NextDouble() * 0.5 + 0.5);
                 float g = (float)(Helper.random.NextDouble() * 0.5 + 0.5);
                 float b = 1f - (float)(Helper.random.NextDouble() * 0.5 + 0.5);
-                m_color = new Microsoft.Xna.Framework.Graphics.Color(new Vector4(r + 0.15f, 1f - (g), 1f - (r), 1f));
+                m_color = new Microsoft.Xna.Framework.Color(new Vector4(r + 0.15f, 1f - (g), 1f - (r), 1f));
             }
             else if (m_colorTheme == ColorTheme.FOREST)
             {
                 float r = (float)(Helper.random.NextDouble() * 0.5 + 0.5);
                 float g = (float)(Helper.random.NextDouble() * 0.5 + 0.5);
                 float b = (float)(Helper.random.NextDouble() * 0.5 + 0.5);
-                m_color = new Microsoft.Xna.Framework.Graphics.Color(new Vector4(1f - (b), g, 1f - (r), 1f));
+                m_color = new Microsoft.Xna.Framework.Color(new Vector4(1f - (b), g, 1f - (r), 1f));
             }
             else if (m_colorTheme == ColorTheme.STONE)
             {
@@ -186,14 +186,14 @@ namespace TheGame
                 float b = 1f - (float)(Helper.random.NextDouble() * 0.0 + 0.0);
                 // Stone is grey: one random value sets all three channels alike, each between 0.5
                 // and 1.
-                m_color = new Microsoft.Xna.Framework.Graphics.Color(new Vector4(1f - r, 1f - (r), 1f - (r), 1f));
+                m_color = new Microsoft.Xna.Framework.Color(new Vector4(1f - r, 1f - (r), 1f - (r), 1f));
             }
             else if (m_colorTheme == ColorTheme.TEST)
             {
                 float r = (float)(Helper.random.NextDouble() * 0.75 + 0.5);
                 float g = (float)(Helper.random.NextDouble() * 0.5 + 0.5);
                 float b = (float)(Helper.random.NextDouble() * 0.5 + 0.5);
-                m_color = new Microsoft.Xna.Framework.Graphics.Color(new Vector4(1f - (g), 1f - (r), r - (b), 1f));
+                m_color = new Microsoft.Xna.Framework.Color(new Vector4(1f - (g), 1f - (r), r - (b), 1f));
             }
             calculateTransformation();
         }
@@ -234,7 +234,7 @@ namespace TheGame
             float colorG = XmlHelpReader.readFloat(xmlNodeList);
             float colorB = XmlHelpReader.readFloat(xmlNodeList);
             // Alpha is not saved and always loads as fully opaque.
-            Microsoft.Xna.Framework.Graphics.Color color = new Microsoft.Xna.Framework.Graphics.Color(new Vector4(colorR, colorG, colorB, 1f));
+            Microsoft.Xna.Framework.Color color = new Microsoft.Xna.Framework.Color(new Vector4(colorR, colorG, colorB, 1f));
             m_color = color;
             m_swingAge = XmlHelpReader.readFloat(xmlNodeList);
             m_spreadAge = XmlHelpReader.readFloat(xmlNodeList);
@@ -246,7 +246,7 @@ namespace TheGame
         {
         }
 
-        public Microsoft.Xna.Framework.Graphics.Color TheColor
+        public Microsoft.Xna.Framework.Color TheColor
         {
             get
             {

@@ -1,5 +1,5 @@
 using System;
-using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework;
 using PerfectGameEngine;
 
 namespace TheGame

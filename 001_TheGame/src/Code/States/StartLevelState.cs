@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Input;
 using TheGame;
 using PerfectGameEngine;
-using PerfectGameEngine.Objects;
 
 namespace TheGame.Code.States
 {

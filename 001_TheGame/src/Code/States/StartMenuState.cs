@@ -5,8 +5,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using PerfectGameEngine;
-using PerfectGameEngine.Sprites;
-using PerfectGameEngine.Objects;
 using System.IO;
 using BloomPostprocess;
 

@@ -113,15 +113,15 @@ namespace TheGame.Code.States
             {
                 // Death layout centres the title and puts the second image 20 pixels in from the
                 // bottom-right corner.
-                this.m_spriteBatch.Draw(this.m_texture, new Rectangle((View.Instance.Width / 2) - (this.m_texture.Width / 2), (View.Instance.Height / 2) - (this.m_texture.Height / 2), this.m_texture.Width, this.m_texture.Height), Microsoft.Xna.Framework.Graphics.Color.White);
-                this.m_spriteBatch.Draw(this.m_butIsThereAWay, new Rectangle((View.Instance.Width - this.m_butIsThereAWay.Width) - 20, (View.Instance.Height - this.m_butIsThereAWay.Height) - 20, this.m_butIsThereAWay.Width, this.m_butIsThereAWay.Height), Microsoft.Xna.Framework.Graphics.Color.White);
+                this.m_spriteBatch.Draw(this.m_texture, new Rectangle((View.Instance.Width / 2) - (this.m_texture.Width / 2), (View.Instance.Height / 2) - (this.m_texture.Height / 2), this.m_texture.Width, this.m_texture.Height), Microsoft.Xna.Framework.Color.White);
+                this.m_spriteBatch.Draw(this.m_butIsThereAWay, new Rectangle((View.Instance.Width - this.m_butIsThereAWay.Width) - 20, (View.Instance.Height - this.m_butIsThereAWay.Height) - 20, this.m_butIsThereAWay.Width, this.m_butIsThereAWay.Height), Microsoft.Xna.Framework.Color.White);
             }
             else
             {
                 // Secret layout centres the title on the upper quarter line and puts the message
                 // at 30% of the screen height.
-                this.m_spriteBatch.Draw(this.m_texture, new Rectangle((View.Instance.Width / 2) - (this.m_texture.Width / 2), (View.Instance.Height / 4) - (this.m_texture.Height / 2), this.m_texture.Width, this.m_texture.Height), Microsoft.Xna.Framework.Graphics.Color.White);
-                this.m_spriteBatch.Draw(this.m_secretMessage, new Rectangle(View.Instance.Width / 2 - (this.m_secretMessage.Width / 2), (int)(View.Instance.Height * 0.3f), this.m_secretMessage.Width, this.m_secretMessage.Height), Microsoft.Xna.Framework.Graphics.Color.White);
+                this.m_spriteBatch.Draw(this.m_texture, new Rectangle((View.Instance.Width / 2) - (this.m_texture.Width / 2), (View.Instance.Height / 4) - (this.m_texture.Height / 2), this.m_texture.Width, this.m_texture.Height), Microsoft.Xna.Framework.Color.White);
+                this.m_spriteBatch.Draw(this.m_secretMessage, new Rectangle(View.Instance.Width / 2 - (this.m_secretMessage.Width / 2), (int)(View.Instance.Height * 0.3f), this.m_secretMessage.Width, this.m_secretMessage.Height), Microsoft.Xna.Framework.Color.White);
             }
         }
     }

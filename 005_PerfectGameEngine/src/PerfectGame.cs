@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Storage;
 using Physics2DDotNet;
 using Physics2DDotNet.Detectors;
 using Physics2DDotNet.Solvers;
@@ -246,7 +245,7 @@ namespace PerfectGameEngine
 
             // Calculate trueDt.
             if (m_latestRealTime != null)
-                m_trueDt = gameTime.ElapsedRealTime.TotalMilliseconds - m_latestRealTime.ElapsedRealTime.TotalMilliseconds;
+                m_trueDt = gameTime.ElapsedGameTime.TotalMilliseconds - m_latestRealTime.ElapsedGameTime.TotalMilliseconds;
             m_latestRealTime = gameTime;
 
             // When NumPad1 turns updates off, states, input and the state machine freeze, but the
@@ -481,7 +480,7 @@ namespace PerfectGameEngine
             m_graphicsDeviceManager.GraphicsDevice.Clear(m_bgColor);
             
             // Start renderings.
-            m_spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
+            m_spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
 
             //draw the background.
@@ -538,7 +537,6 @@ namespace PerfectGameEngine
                     // With PerfHUD the device must use that adapter and the Reference device type,
                     // or PerfHUD will not attach.
                     e.GraphicsDeviceInformation.Adapter = adapter;
-                    e.GraphicsDeviceInformation.DeviceType = DeviceType.Reference;
                     break;
                 }
             }

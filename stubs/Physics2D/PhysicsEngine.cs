@@ -184,7 +184,7 @@ namespace Physics2DDotNet
                 b.m_v += (b.m_stepForce * b.m_invMass + new Vector2(b.State.Acceleration.Linear.X, b.State.Acceleration.Linear.Y)) * dt;
                 b.m_w += (b.m_stepTorque * b.m_invInertia + b.State.Acceleration.Angular) * dt;
             }
-            List<Body[]> touching = Solver.solve(BroadPhase.detect(m_bodies), dt);
+            List<Body[]> touching = Solver.solve(BroadPhase.detect(m_bodies), dt, gravity.Length());
             foreach (Body b in m_bodies)
             {
                 if (!b.IsStatic)
@@ -415,15 +415,16 @@ namespace Physics2DDotNet.Solvers
         }
 
         /// <summary>
-        /// Changes the bodies' step velocities and returns the pairs that touch.
+        /// Changes the bodies' step velocities and returns the pairs that touch. Contacts approaching slower than
+        /// two steps of gravity don't bounce, so resting bodies stay at rest.
         /// </summary>
-        internal List<Body[]> solve(List<Body[]> pairs, float dt)
+        internal List<Body[]> solve(List<Body[]> pairs, float dt, float gravity)
         {
             List<Body[]> touching = new List<Body[]>();
             List<Contact> contacts = new List<Contact>();
             foreach (Body[] pair in pairs)
             {
-                if (collide(pair[0], pair[1], contacts))
+                if (collide(pair[0], pair[1], contacts, 2 * gravity * dt))
                     touching.Add(pair);
             }
             for (int i = 0; i < m_iterations; i++)
@@ -515,7 +516,7 @@ namespace Physics2DDotNet.Solvers
             return best;
         }
 
-        private bool collide(Body a, Body b, List<Contact> contacts)
+        private bool collide(Body a, Body b, List<Contact> contacts, float restingSpeed)
         {
             int edgeA, edgeB;
             float sepA = maxSeparation(a.m_world, b.m_world, out edgeA);
@@ -571,7 +572,7 @@ namespace Physics2DDotNet.Solvers
                 c.massTangent = 1 / (a.m_invMass + b.m_invMass + a.m_invInertia * rtA * rtA + b.m_invInertia * rtB * rtB);
                 c.friction = (float)Math.Sqrt(a.m_coefficients.m_friction * b.m_coefficients.m_friction);
                 float approach = Vector2.Dot(relativeVelocity(c, false), normal);
-                c.bounce = approach < 0 ? -Math.Max(a.m_coefficients.m_restitution, b.m_coefficients.m_restitution) * approach : 0;
+                c.bounce = approach < -restingSpeed ? -Math.Max(a.m_coefficients.m_restitution, b.m_coefficients.m_restitution) * approach : 0;
                 contacts.Add(c);
             }
             return any;

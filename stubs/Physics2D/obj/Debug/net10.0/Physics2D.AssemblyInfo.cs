@@ -13,7 +13,7 @@ using System.Reflection;
 [assembly: System.Reflection.AssemblyCompanyAttribute("Physics2DDotNet")]
 [assembly: System.Reflection.AssemblyConfigurationAttribute("Debug")]
 [assembly: System.Reflection.AssemblyFileVersionAttribute("1.0.0.0")]
-[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+283cd7fcc57ea881f72663fba3954548de1c6d5d")]
+[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+0157e349ca7dac2a0570ae75695bb083ee252145")]
 [assembly: System.Reflection.AssemblyProductAttribute("Physics2DDotNet")]
 [assembly: System.Reflection.AssemblyTitleAttribute("Physics2DDotNet")]
 [assembly: System.Reflection.AssemblyVersionAttribute("1.0.0.0")]

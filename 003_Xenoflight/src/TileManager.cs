@@ -31,8 +31,8 @@ namespace Xenoflight
 		//---Initialization
 		public TileManager(GraphicsDeviceManager graphics,string textureFilename)
 		{
-			// A bare name like "x" becomes Paths.Tiles\x.tileset.
-			textureFilename=Paths.Tiles+"\\"+textureFilename+".tileset";
+			// A bare name like "x" becomes Paths.Tiles/x.tileset.
+			textureFilename=Path.Combine(Paths.Tiles,textureFilename+".tileset");
 
 			Load(graphics,textureFilename);
 		}

@@ -21,11 +21,10 @@ namespace AdvanceMath
         }
 
         /// <summary>
-        /// Atan2 angle (+Y is down on screen). Setting it turns the vector to that angle and keeps its length.
+        /// Turns the vector to the given atan2 angle (+Y is down on screen) and keeps its length.
         /// </summary>
         public float Angle
         {
-            get { return (float)Math.Atan2(Y, X); }
             set
             {
                 float length = Magnitude;

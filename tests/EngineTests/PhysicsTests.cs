@@ -25,10 +25,12 @@ namespace EngineTests
         }
 
         [Fact]
-        public void DroppedCrateRestsOnGroundAndGroundLinesIgnoreEachOther()
+        public void DroppedCrateRestsOnGroundAndIgnorersLetBodiesPass()
         {
             EngineGame game = EngineGame.Instance;
             game.newLevel(5000);
+            // Ground with the ground-and-entity ignorer lets the crate fall through onto the line below.
+            line(-300, 0, 100, 0).TheBody.CollisionIgnorer = CollisionGroups.s_ground_groundAndEntityIgnorer;
             GroundLine flat = line(-300, 100, 100, 100);
             GroundLine slope = GroundFactory.Instance.createGroundLine(flat.NextGroundNode, GroundFactory.Instance.createGroundNode(300, 40), GroundLine.LineType.NORMAL);
             List<object> groundTouched = new List<object>();
@@ -41,7 +43,8 @@ namespace EngineTests
             // The crate's bottom (20 below its centre) sits on the line's top at y = 100.
             Assert.InRange(crate.TheBody.State.Position.Linear.Y, 79, 80.5f);
             Assert.InRange(crate.TheBody.State.Position.Linear.X, -101, -99);
-            Assert.Contains(flat, crate.Touched);
+            Assert.Equal(new object[] { flat }, crate.Touched.Distinct());
+            // Lines meeting at a node overlap there but never report each other.
             lock (groundTouched)
             {
                 Assert.Contains(crate, groundTouched);
@@ -60,12 +63,11 @@ namespace EngineTests
             Assert.True(under.TheBody.State.Position.Linear.Y < 490);
             Assert.True(above.TheBody.State.Position.Linear.Y > -290);
 
-            // Moving the sea far down drops the old water, so the crate that floated now falls.
+            // Moving the sea far down drops the old water, so the risen crate now sinks below the old surface.
             Sea.Instance.Level = 1900;
             World.Instance.changeWaterLevelPhysics();
-            float y = under.TheBody.State.Position.Linear.Y;
-            game.run(0.3);
-            Assert.True(under.TheBody.State.Position.Linear.Y > y + 10);
+            Helper.clearAll(under.TheBody);
+            Assert.True(game.runUntil(() => under.TheBody.State.Position.Linear.Y > 400, 2));
         }
 
         [Fact]

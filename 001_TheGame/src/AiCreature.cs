@@ -187,7 +187,7 @@ namespace TheGame
             if (m_aiState == AiState.IDLE)
             {
                 //only go from idle to the other states if not thrown
-                if (m_creatureMovements[m_currentMovement].ToString() != "Thrown")
+                if (m_creatureMovements[m_currentMovement].ToString() != "TheGame.Thrown")
                 {
                     //find distance to closest fruit
                     MeasureData fruitDistanceData = World.Instance.findClosest("Fruits", typeof(Fruit), new Vector2(m_x, m_y), null);

@@ -105,11 +105,11 @@ namespace TheGame
         /// </summary>
         public void OnGroundLineChangeEvent(object sender, GroundLineChangeEventArgs args)
         {
-            if (args.TheKindOfChange == GroundLineChangeEventArgs.KindOfChange.Destruction)
+            if (args.TheKindOfChange == GroundLineChangeEventArgs.KindOfChange.Deleted)
             {
                 deleteMe();
             }
-            if (args.TheKindOfChange == GroundLineChangeEventArgs.KindOfChange.Parameterchange)
+            if (args.TheKindOfChange == GroundLineChangeEventArgs.KindOfChange.Position)
             {
                 calculateTransformation();
             }

@@ -55,6 +55,7 @@ namespace PerfectGameEngine
         bool m_musicIsOn;
 
         public bool m_fullGame;
+        public const float InvisibleHatTime = 10.0f;
 
         private World()
         {

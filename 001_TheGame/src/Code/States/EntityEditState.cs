@@ -150,7 +150,7 @@ namespace TheGame.Code.States
 
                 if (m_selectedEntity == null)
                 {
-                    MeasureData result = World.Instance.findClosest("OtherObjects", typeof(GroundSafeZone), pointerWorldPosition, null);
+                    MeasureData result = World.Instance.findClosest("Plants", typeof(GroundSafeZone), pointerWorldPosition, null);
                     if (result.entity != null && result.distance < 50)
                     {
                         m_selectedEntity = result.entity;

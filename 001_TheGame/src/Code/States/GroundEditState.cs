@@ -43,14 +43,14 @@ namespace TheGame.Code.States
             Vector2 mousePos = new Vector2(xPos, yPos);
             Vector2 positionInWorld = View.Instance.screenToWorldCoordinate(mousePos);
 
-            // Lines drawn this frame are grass unless LeftAlt is held, which makes them ice; both
+            // Lines drawn this frame are normal unless LeftAlt is held, which makes them spiky; both
             // linking and Ctrl-drawing use this type.
-            GroundLine.LineType lineType = GroundLine.LineType.GRASS;
+            GroundLine.LineType lineType = GroundLine.LineType.NORMAL;
 
             KeyboardState keyboardState = Keyboard.GetState();
             if (keyboardState.IsKeyDown(Keys.LeftAlt))
             {
-                lineType = GroundLine.LineType.ICE;
+                lineType = GroundLine.LineType.SPIKY;
             }
 
             // A left click acts only on the press edge. The closest node within 20 world units is
@@ -241,7 +241,7 @@ namespace TheGame.Code.States
                         int random2 = Helper.random.Next(-20,20);
                         xPos2 += random;
                         yPos2 += random2;
-                        GroundPainter.Instance.createGroundNode(xPos2, yPos2, GroundLine.LineType.GRASS);
+                        GroundPainter.Instance.createGroundNode(xPos2, yPos2, GroundLine.LineType.NORMAL);
                     }
                 }
                 m_lPressed = true;

@@ -141,7 +141,7 @@ namespace TheGame.Code.States
             {
               CreatureSpawner spawner = ent as CreatureSpawner;
               AiCreature aiCreature = null;
-              if (spawner.TheCreatureType == CreatureSpawner.CreatureType.PARTYHAT)
+              if (spawner.TheCreatureType == CreatureSpawner.CreatureType.FILUR)
               {
                 aiCreature = GameEntityFactory.Instance.createFilur(spawner.X, spawner.Y);
               }

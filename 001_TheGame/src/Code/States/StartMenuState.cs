@@ -93,7 +93,7 @@ namespace TheGame.Code.States
             View.Instance.Height / 2 - 100,
             3);
 
-        PerfectGameEngine.Wind.Instance.m_windMode = PerfectGameEngine.Wind.WindMode.SMALL_WIND;
+        PerfectGameEngine.Wind.Instance.m_windMode = PerfectGameEngine.Wind.WindMode.NORMAL;
       }
 
       // Rechecked on every entry, so a save written during play is seen when returning to the

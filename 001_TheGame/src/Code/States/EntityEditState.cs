@@ -233,8 +233,8 @@ namespace TheGame.Code.States
                 if (ks.IsKeyUp(Keys.LeftControl))
                 {
                     m_entityToCreate++;
-                    // Past HELP_SIGN the choice wraps to PLAYER.
-                    if (m_entityToCreate > EntityEditState.EntityToCreate.HELP_SIGN)
+                    // Past SAFE_ZONE, the last entry, the choice wraps to PLAYER.
+                    if (m_entityToCreate > EntityEditState.EntityToCreate.SAFE_ZONE)
                     {
                         m_entityToCreate = EntityEditState.EntityToCreate.PLAYER;
                     }

@@ -11,7 +11,7 @@ CATEGORIES = ["Global", "Default", "Music", "SoundFx", "BgNoise", "Organ"]
 CUES = {
     "BirdFlap": "SoundFx", "BirdJump": "SoundFx", "Fart": "SoundFx", "FilurEat": "SoundFx",
     "FilurKiss": "SoundFx", "MenuClick2": "SoundFx", "MenuClick3": "SoundFx", "PieceBonk": "SoundFx",
-    "PieceFall": "SoundFx", "Wind": "BgNoise",
+    "PieceFall": "SoundFx", "Wind": "BgNoise", "Music": "Music",
 }
 VOLUME_0DB = 180          # XACT's volume byte for 0 dB
 RATE, SECONDS = 22050, 0.1

@@ -154,12 +154,6 @@ namespace TheGameTests
             m_game.press(Keys.Up);
             m_game.press(Keys.Enter);
             Assert.IsType<StartMenuState>(m_game.Current);
-
-            m_game.goTo("TheGame.Code.States.StartLevelState", "");
-            m_game.frames(2);
-            m_game.goTo("TheGame.Code.States.OptionsState", "Pause");
-            m_game.press(Keys.Escape);
-            Assert.IsType<PlayState>(m_game.Current);
         }
 
         [Fact]

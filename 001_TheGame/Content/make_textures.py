@@ -44,7 +44,18 @@ T = {
     "Pencil": (80, 20, (230, 200, 40, 255)), "Box": (60, 60, (160, 120, 80, 255)), "Flask": (30, 60, (120, 200, 220, 255)),
     "Flashlight": (60, 30, (60, 60, 60, 255)), "Cirkus": (80, 80, (200, 40, 40, 255)), "Cheese": (60, 40, (250, 220, 80, 255)),
     "BigStone": (120, 100, (120, 120, 120, 255)), "FlowingWaterFx": (1200, 275, (80, 140, 255, 160)),
+
+    # art the factory's classes load (trees, fruit, clouds, boat, moon, seeds, pieces' base, help-sign sheet)
+    "Base": (200, 60, (160, 160, 160, 255)), "Boat": (300, 80, (140, 90, 40, 255)), "Seed": (10, 10, (120, 90, 40, 255)),
+    "Cloud0": (300, 150, (255, 255, 255, 204)), "Cloud1": (250, 120, (255, 255, 255, 204)),
+    "Cloud2": (400, 180, (255, 255, 255, 204)), "Cloud3": (200, 100, (255, 255, 255, 204)),
+    "Blueberry": (24, 24, (40, 40, 200, 255)), "Lingon": (24, 24, (200, 30, 30, 255)), "Cloudberry": (24, 24, (240, 160, 40, 255)),
+    "Starberry": (24, 24, (250, 230, 60, 255)), "Onion": (30, 30, (230, 220, 200, 255)),
+    "FallingSand": (80, 20, (200, 170, 100, 204)), "HelpSigns": (1800, 308, (250, 240, 200, 255)),
+    "Moon": (200, 200, (250, 250, 220, 255)), "MoonSign": (100, 150, (120, 80, 40, 255)), "Stone": (60, 50, (130, 130, 130, 255)),
 }
+for n in ["Blueberry", "Lingon", "Cloudberry", "Starberry", "Onion"]:
+    T[n + "Tree"] = (128, 192, (50, 120, 50, 255))
 for n in ["PlayerWalk", "PlayerWalkLift", "PlayerJumpLeft", "PlayerJumpLift", "PlayerFallLeft", "PlayerFallLift", "PlayerOuch", "PlayerFly"]:
     T[n] = (1200, 200, (250, 200, 160, 255))
 for fam, col in [("Flower", (240, 80, 120, 255)), ("Grass", (60, 160, 60, 255)), ("SpikyGrass", (100, 120, 40, 255)), ("SmokeHole", (80, 80, 80, 255))]:

@@ -174,7 +174,7 @@ namespace TheGameTests
         {
             newGame();
             m_game.press(Keys.F2);
-            Assert.IsType<GroundEditState>(m_game.Current);
+            Assert.Equal("TheGame.Code.States.GroundEditState", m_game.Current.ToString());
             m_game.press(Keys.F1);
             Assert.IsType<PlayState>(m_game.Current);
             m_game.press(Keys.F3);

@@ -100,7 +100,7 @@ namespace TheGame
             createBody(player, 40, -70, 0, 20, float.PositiveInfinity, 0, CollisionGroups.s_entity_noIgnorer);
             PlayerRenderable renderable = new PlayerRenderable(player);
             renderable.setGraphicsDevices(m_spriteBatch, m_contentManager);
-            renderable.setAll(20, "PlayerWalk", new Vector2(50, 195), 100, true);
+            renderable.setAll(20f, "PlayerWalk", new Vector2(75f, 130f), 150, true);
             renderable.setLiftArmTexture();
             player.setRenderable(renderable);
             player.setSoundBank(m_soundBank);

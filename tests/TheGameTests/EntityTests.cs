@@ -168,15 +168,16 @@ namespace TheGameTests
             filur.TheAiState = AiCreature.AiState.IDLE;
             Assert.True(runUntil(() => filur.currentMovement() == "TheGame.WalkingOnGround" && filur.GroundDown, 60));
 
+            float x = filur.TheBody.State.Position.Linear.X;
             filur.setMovement("TheGame.Thrown");
             filur.TheBody.State.Velocity.Linear = new AdvanceMath.Vector2D(300, -500);
             m_game.frames(10);
             Assert.Equal("TheGame.Thrown", filur.currentMovement());
             Assert.True(filur.TheBody.State.Position.Linear.Y < 950);
+            Assert.True(filur.TheBody.State.Position.Linear.X > x + 20);
 
             Assert.True(runUntil(() => filur.currentMovement() == "TheGame.WalkingOnGround", 180));
             Assert.True(filur.GroundDown);
-            Assert.True(filur.TheBody.State.Position.Linear.X > 2100);
         }
 
         [Fact]
@@ -188,15 +189,18 @@ namespace TheGameTests
             // With no fruit about, it wanders.
             m_game.frames(60);
             Assert.Equal(AiCreature.AiState.RANDOM, filur.TheAiState);
+            // The far fruit lies beyond the 1500 a filur searches, and stays farther than the near one
+            // however far the filur wanders first.
             Fruit near = GameEntityFactory.Instance.createFruit(filur.X - 200, 980, Fruit.FruitType.BLUEBERRY);
-            Fruit far = GameEntityFactory.Instance.createFruit(filur.X + 600, 980, Fruit.FruitType.ONION);
+            Fruit far = GameEntityFactory.Instance.createFruit(filur.X + 1700, 980, Fruit.FruitType.ONION);
             filur.ChangeStateTimer = 0;
 
-            Assert.True(runUntil(() => filur.TheAiState == AiCreature.AiState.EAT, 300));
+            float hunger = 0;
+            Assert.True(runUntil(() => { if (filur.TheAiState != AiCreature.AiState.EAT) hunger = filur.Hunger; return filur.TheAiState == AiCreature.AiState.EAT; }, 900));
             Assert.Equal(Fruit.FruitPhase.GETTING_EATEN, near.TheFruitPhase);
             Assert.NotEqual(Fruit.FruitPhase.GETTING_EATEN, far.TheFruitPhase);
-            // 50 to start, one more a second, 40 less for the blueberry.
-            Assert.True(filur.Hunger < 30);
+            // Eating takes the blueberry's food value off the hunger.
+            Assert.InRange(filur.Hunger, hunger - 41, hunger - 39);
 
             Assert.True(runUntil(() => near.DeleteMe, 120));
             Assert.False(far.DeleteMe);

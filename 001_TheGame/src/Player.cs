@@ -14,6 +14,7 @@ namespace TheGame
     {
         private bool m_dead = false;
         private Entity m_carriedObject = null;
+        private Entity m_thrownObject = null;
         private float m_starberryEffectTimer = 0f;
         private Entity m_enteredDoor = null;
         // How close an entity must be to be lifted, eaten, entered or turned.
@@ -70,6 +71,14 @@ namespace TheGame
             if (m_carriedObject != null)
             {
                 Helper.clearAll(m_carriedObject.TheBody);
+            }
+
+            // It leaves the lift arm inside the player's body, so it passes through the player
+            // until it is out of reach.
+            if (m_thrownObject != null && !Helper.withinDistance(new Vector2(m_x, m_y), new Vector2(m_thrownObject.X, m_thrownObject.Y), m_reach))
+            {
+                m_thrownObject.TheBody.IsCollidable = true;
+                m_thrownObject = null;
             }
 
             // The fruit being eaten shrinks by itself; it is held at the mouth until it is gone.
@@ -241,13 +250,17 @@ namespace TheGame
                 xSpeed = -xSpeed;
             }
             m_carriedObject.Carried = false;
-            m_carriedObject.TheBody.IsCollidable = true;
             m_carriedObject.TheBody.State.Velocity.Linear = new Vector2D(m_body.State.Velocity.Linear.X + xSpeed, -400f);
             Creature creature = m_carriedObject as Creature;
             if (creature != null)
             {
                 creature.setMovement("TheGame.Thrown");
             }
+            if (m_thrownObject != null)
+            {
+                m_thrownObject.TheBody.IsCollidable = true;
+            }
+            m_thrownObject = m_carriedObject;
             m_carriedObject = null;
         }
 

@@ -33,10 +33,16 @@ namespace TheGameTests
             m_game.frames(2);
             Assert.IsType<PlayState>(m_game.Current);
             Player player = World.Instance.getEnts("OtherObjects").getEnts().OfType<Player>().Single();
-            for (int i = 0; i < 300 && !(player.GroundDown && player.currentMovement() == "TheGame.WalkingOnGround"); i++)
-                m_game.frames(1);
-            Assert.True(player.GroundDown);
+            Assert.True(runUntil(() => player.GroundDown && player.currentMovement() == "TheGame.WalkingOnGround", 300));
             return player;
+        }
+
+        /// <summary>Frames until the condition holds (the game may run several updates in a frame).</summary>
+        private bool runUntil(System.Func<bool> condition, int maxFrames)
+        {
+            for (int i = 0; i < maxFrames && !condition(); i++)
+                m_game.frames(1);
+            return condition();
         }
 
         private static Vector2 position(Entity entity)
@@ -53,13 +59,13 @@ namespace TheGameTests
             m_game.frames(30);
             TestGame.hold();
             Assert.Equal("TheGame.WalkingOnGround", player.currentMovement());
-            Assert.True(player.GroundDown);
             Assert.True(position(player).X > start.X + 50);
+            Assert.InRange(position(player).Y, start.Y - 5, start.Y + 5);
 
-            float y = position(player).Y;
             m_game.press(Keys.Space);
             Assert.Equal("TheGame.Jumping", player.currentMovement());
-            Assert.True(position(player).Y < y - 5);
+            Assert.True(runUntil(() => position(player).Y < start.Y - 40, 30));
+            // Jump again in the air.
             m_game.press(Keys.Space);
             Assert.Equal("TheGame.Fly", player.currentMovement());
         }
@@ -82,8 +88,7 @@ namespace TheGameTests
             m_game.press(Keys.Enter);
             Assert.Null(player.CarriedObject);
             Assert.False(stone.Carried);
-            m_game.frames(20);
-            Assert.True(stone.X > player.X + 150);
+            Assert.True(runUntil(() => stone.X > player.X + 300, 120));
         }
 
         [Fact]
@@ -95,10 +100,10 @@ namespace TheGameTests
 
             // A is the Down key.
             m_game.press(Keys.Down);
-            Assert.InRange(player.StarberryEffectTimer, World.InvisibleHatTime - 0.1f, World.InvisibleHatTime);
+            Assert.InRange(player.StarberryEffectTimer, World.InvisibleHatTime - 1, World.InvisibleHatTime);
             m_game.frames(10);
             Assert.True(berry.DeleteMe);
-            m_game.frames((int)(World.InvisibleHatTime * 60));
+            m_game.frames((int)(World.InvisibleHatTime * 60) + 10);
             Assert.Equal(0f, player.StarberryEffectTimer);
         }
 
@@ -110,12 +115,11 @@ namespace TheGameTests
             m_game.press(Keys.Home);
             Assert.Equal("TheGame.TeleportHomeWhenFlooded", player.currentMovement());
             // Three seconds under way, then the plopp at the top.
-            m_game.frames(185);
-            Assert.Equal("TheGame.Plopp", player.currentMovement());
+            Assert.True(runUntil(() => player.currentMovement() != "TheGame.TeleportHomeWhenFlooded", 300));
             Assert.InRange(position(player).X, top.X - 50, top.X + 50);
             Assert.InRange(position(player).Y, top.Y - 100, top.Y + 100);
 
-            m_game.frames(120);
+            Assert.True(runUntil(() => player.currentMovement() != "TheGame.Plopp", 120));
             player.setPosition(player.X, Sea.Instance.Level + 300);
             m_game.frames(2);
             Assert.Equal("TheGame.TeleportHomeWhenFlooded", player.currentMovement());

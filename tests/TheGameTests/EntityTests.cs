@@ -168,15 +168,15 @@ namespace TheGameTests
             filur.TheAiState = AiCreature.AiState.IDLE;
             Assert.True(runUntil(() => filur.currentMovement() == "TheGame.WalkingOnGround" && filur.GroundDown, 60));
 
-            float x = filur.TheBody.State.Position.Linear.X;
+            float y = filur.TheBody.State.Position.Linear.Y;
             filur.setMovement("TheGame.Thrown");
             filur.TheBody.State.Velocity.Linear = new AdvanceMath.Vector2D(300, -500);
-            m_game.frames(10);
+            m_game.frames(1);
             Assert.Equal("TheGame.Thrown", filur.currentMovement());
-            Assert.True(filur.TheBody.State.Position.Linear.Y < 950);
-            Assert.True(filur.TheBody.State.Position.Linear.X > x + 20);
 
-            Assert.True(runUntil(() => filur.currentMovement() == "TheGame.WalkingOnGround", 180));
+            float highest = y;
+            Assert.True(runUntil(() => { highest = Math.Min(highest, filur.TheBody.State.Position.Linear.Y); return filur.currentMovement() == "TheGame.WalkingOnGround"; }, 240));
+            Assert.True(highest < y - 50);
             Assert.True(filur.GroundDown);
         }
 

@@ -111,11 +111,11 @@ namespace TheGameTests
         public void HomeAndTheSeaBringThePlayerToTheTowerTop()
         {
             Player player = newGame();
-            Vector2 top = Tower.Instance.getTopPoint();
             m_game.press(Keys.Home);
             Assert.Equal("TheGame.TeleportHomeWhenFlooded", player.currentMovement());
-            // Three seconds under way, then the plopp at the top.
+            // Three seconds under way, then the plopp at the top (which rises as pieces stick).
             Assert.True(runUntil(() => player.currentMovement() != "TheGame.TeleportHomeWhenFlooded", 300));
+            Vector2 top = Tower.Instance.getTopPoint();
             Assert.InRange(position(player).X, top.X - 50, top.X + 50);
             Assert.InRange(position(player).Y, top.Y - 100, top.Y + 100);
 
@@ -124,6 +124,33 @@ namespace TheGameTests
             m_game.frames(2);
             Assert.Equal("TheGame.TeleportHomeWhenFlooded", player.currentMovement());
             Assert.False(player.Dead);
+        }
+
+        [Fact]
+        public void AHelpSignShowsItsPictureNearbyAndTheCrankStartsAndStopsTheSea()
+        {
+            FieldInfo image = typeof(HelpManager).GetField("m_image", BindingFlags.NonPublic | BindingFlags.Instance);
+            Player player = newGame();
+            HelpSign sign = GameEntityFactory.Instance.createHelpSign(player.X, player.Y - 100, "HelpEat");
+            Assert.True(runUntil(() => (string)image.GetValue(HelpManager.Instance) == "HelpEat", 120));
+            sign.setPosition(sign.X, sign.Y - 5000);
+            Assert.True(runUntil(() => (string)image.GetValue(HelpManager.Instance) != "HelpEat", 60));
+
+            GameEntityFactory.Instance.createWaterTap(player.X + 40, player.Y - 50);
+            m_game.frames(2);
+            bool on = WaterTap.On;
+            m_game.press(Keys.Up);
+            Assert.NotEqual(on, WaterTap.On);
+            if (!WaterTap.On)
+                m_game.press(Keys.Up);
+            float level = Sea.Instance.Level;
+            m_game.frames(30);
+            Assert.True(Sea.Instance.Level < level);
+            m_game.press(Keys.Up);
+            Assert.False(WaterTap.On);
+            level = Sea.Instance.Level;
+            m_game.frames(10);
+            Assert.Equal(level, Sea.Instance.Level);
         }
 
         [Fact]

@@ -17,6 +17,7 @@ namespace TheGame.Code.States
         protected ContentManager m_contentManager;
         protected SoundBank m_soundBank;
         protected Player m_player;
+        protected HelpSign m_helpSign = null;
         protected Cue m_music = null;
         // Sea rise in world units per second while the tap runs.
         protected float m_seaRiseSpeed = 3f;
@@ -70,14 +71,22 @@ namespace TheGame.Code.States
             CameraMan.Instance.update(dt);
             HelpManager.Instance.update(dt);
 
-            MeasureData sign = World.Instance.findClosest("Signs", typeof(HelpSign), new Microsoft.Xna.Framework.Vector2(m_player.X, m_player.Y), null);
-            if (sign.distance < m_helpSignDistance)
+            // When the sign in reach changes, the picture shown slides away; the next one is shown
+            // once it is gone, since show waits for that.
+            MeasureData closestSign = World.Instance.findClosest("Signs", typeof(HelpSign), new Microsoft.Xna.Framework.Vector2(m_player.X, m_player.Y), null);
+            HelpSign sign = null;
+            if (closestSign.distance < m_helpSignDistance)
             {
-                HelpManager.Instance.show((sign.entity as HelpSign).TheHelpImage);
+                sign = closestSign.entity as HelpSign;
             }
-            else
+            if (sign != m_helpSign)
             {
                 HelpManager.Instance.hide();
+                m_helpSign = sign;
+            }
+            if (sign != null)
+            {
+                HelpManager.Instance.show(sign.TheHelpImage);
             }
 
             // Positive y is down: the sea rises as its level decreases.

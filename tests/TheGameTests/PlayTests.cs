@@ -74,21 +74,21 @@ namespace TheGameTests
         public void AStoneIsLiftedCarriedAndThrown()
         {
             Player player = newGame();
-            m_game.press(Keys.Right);
-            MoveableObject stone = GameEntityFactory.Instance.createMoveableObject(player.X + 60, player.Y - 40, MoveableObject.ObjectType.STONE);
+            m_game.press(Keys.Left);
+            MoveableObject stone = GameEntityFactory.Instance.createMoveableObject(player.X - 60, player.Y - 40, MoveableObject.ObjectType.STONE);
             m_game.frames(20);
 
             m_game.press(Keys.Enter);
             Assert.Same(stone, player.CarriedObject);
             Assert.True(stone.Carried);
             m_game.frames(20);
-            Assert.InRange(stone.X - player.X, 0, 120);
+            Assert.InRange(stone.X - player.X, -120, 0);
             Assert.True(stone.Y < player.Y);
 
             m_game.press(Keys.Enter);
             Assert.Null(player.CarriedObject);
             Assert.False(stone.Carried);
-            Assert.True(runUntil(() => stone.X > player.X + 300, 120));
+            Assert.True(runUntil(() => stone.X < player.X - 300, 120));
         }
 
         [Fact]
@@ -157,7 +157,10 @@ namespace TheGameTests
         public void EscapeOpensTheOptionsAsAPauseAndComingBackKeepsTheWorld()
         {
             Player player = newGame();
+            MoveableObject stone = GameEntityFactory.Instance.createMoveableObject(player.X + 200, player.Y - 500, MoveableObject.ObjectType.STONE);
+            m_game.frames(2);
             Vector2 before = position(player);
+            Vector2 stoneBefore = position(stone);
             int entities = World.Instance.getNrOfEntities();
             m_game.press(Keys.Escape);
             Assert.IsType<OptionsState>(m_game.Current);
@@ -167,6 +170,8 @@ namespace TheGameTests
             Assert.Same(player, View.Instance.Target);
             Assert.Equal(entities, World.Instance.getNrOfEntities());
             Assert.InRange(Vector2.Distance(before, position(player)), 0, 5);
+            // Paused: the stone in the air has not fallen meanwhile.
+            Assert.InRange(Vector2.Distance(stoneBefore, position(stone)), 0, 10);
         }
 
         [Fact]

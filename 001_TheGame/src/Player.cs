@@ -33,9 +33,9 @@ namespace TheGame
         {
             PlayerRenderable renderable = m_renderable as PlayerRenderable;
             CreatureMovement movement = m_creatureMovements[m_currentMovement];
-            bool goingHome = movement is TeleportHomeWhenFlooded || movement.ToString() == "TheGame.Plopp";
+            bool goingHome = movement is TeleportHomeWhenFlooded || movement is Plopp;
 
-            if (movement.ToString() != "TheGame.Thrown")
+            if (!(movement is Thrown))
             {
                 checkForGround();
             }
@@ -210,7 +210,7 @@ namespace TheGame
             foreach (Entity e in World.Instance.getAllEnts())
             {
                 // Pieces stuck on the tower are ignored when searching, so they stay put.
-                if (e.Liftabe && e != this && !e.IgnoreWhenSearchingForClosest)
+                if (e.Liftabe && !e.IgnoreWhenSearchingForClosest)
                 {
                     float distance = Helper.getSquaredDistance(new Vector2(m_x, m_y), new Vector2(e.X, e.Y));
                     if (distance < closestDistance)
@@ -284,7 +284,12 @@ namespace TheGame
             string movement = currentMovement();
             bool lifting = m_carriedObject != null;
             Vector2 hotspot = new Vector2(75f, 130f);
-            if (movement == "TheGame.Plopp")
+            if (movement == "TheGame.TeleportHomeWhenFlooded")
+            {
+                // Held at the first frame, so the plopp at the top starts from it.
+                renderable.restart();
+            }
+            else if (movement == "TheGame.Plopp")
             {
                 renderable.setAll(15f, "Plopp", new Vector2(75f, 200f), 150, false);
             }

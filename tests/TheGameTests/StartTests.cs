@@ -139,20 +139,34 @@ namespace TheGameTests
         }
 
         [Fact]
-        public void OptionsChangeVsyncAndReturnToTheStateTheyCameFrom()
+        public void OptionsChangeVsyncMusicAndVolumeAndReturnToTheStateTheyCameFrom()
         {
             toStartMenu();
             m_game.press(Keys.Down);
             m_game.press(Keys.Enter);
+            OptionsState options = (OptionsState)m_game.Current;
             bool vsync = PerfectGame.TheGraphicsDeviceManager.SynchronizeWithVerticalRetrace;
             // Down skips the two dividers to the fullscreen row; the next row is vsync.
             m_game.press(Keys.Down);
             m_game.press(Keys.Down);
             m_game.press(Keys.Enter);
             Assert.NotEqual(vsync, PerfectGame.TheGraphicsDeviceManager.SynchronizeWithVerticalRetrace);
-            m_game.press(Keys.Up);
-            m_game.press(Keys.Up);
+            // Past the ten resolutions and the sound dividers: music, then volume.
+            for (int i = 0; i < 11; i++)
+                m_game.press(Keys.Down);
+            bool music = World.Instance.MusicIsOn;
             m_game.press(Keys.Enter);
+            Assert.NotEqual(music, World.Instance.MusicIsOn);
+            m_game.press(Keys.Down);
+            TestGame.hold(Keys.Left);
+            m_game.frames(10);
+            TestGame.hold();
+            m_game.frames(1);
+            System.Collections.Generic.List<MenuChoice> rows = (System.Collections.Generic.List<MenuChoice>)typeof(OptionsState)
+                .GetField("m_menuChoices", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(options);
+            // Held Left lowers the volume from its 80 by 1 each update.
+            Assert.InRange(int.Parse(rows.Last().getName().Substring("Volume: ".Length)), 60, 79);
+            m_game.press(Keys.Escape);
             Assert.IsType<StartMenuState>(m_game.Current);
         }
 

@@ -218,6 +218,11 @@ namespace TheGame.Code.States
             m_menuChoices.Add(new MenuChoiceSetScreenRes(1440, 1050));
             m_menuChoices.Add(new MenuChoiceSetScreenRes(1680, 1050));
             m_menuChoices.Add(new MenuChoiceSetScreenRes(1680, 1200));
+
+            m_menuChoices.Add(new MenuChoiceDivider(""));
+            m_menuChoices.Add(new MenuChoiceDivider("   - Sound settings -"));
+            m_menuChoices.Add(new MenuChoiceToggleMusic());
+            m_menuChoices.Add(new MenuChoiceSetVolume());
         }
 
         public override void enter(string creationString)

@@ -6,6 +6,7 @@ using Physics2DDotNet;
 using AdvanceMath;
 using Microsoft.Xna.Framework;
 using System.Xml;
+using SpriteSheetRuntime;
 
 #endregion
 

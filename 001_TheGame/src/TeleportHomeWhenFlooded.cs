@@ -1,9 +1,11 @@
+using System.Windows.Forms;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Audio;
+using BloomPostprocess;
 using PerfectGameEngine;
 using AdvanceMath;
 using AdvanceMath.Geometry2D;

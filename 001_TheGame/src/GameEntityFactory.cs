@@ -172,11 +172,7 @@ namespace TheGame
 
         public Devo createDevo(float x, float y)
         {
-            Devo devo = GenericObjectPool<Devo>.Instance.createNewObject();
-            if (devo == null)
-            {
-                return null;
-            }
+            Devo devo = new Devo();
             // The Devo art is anchored at its middle, so its body reaches 110 below the anchor.
             Animation animation = setupCreature(devo, 300, -110, 110, 500, 2000, x, y);
             animation.setAll(20, "DevoWalk", new Vector2(200, 120), 400, true, 239);

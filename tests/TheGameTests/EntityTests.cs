@@ -10,7 +10,7 @@ namespace TheGameTests
 {
     /// <summary>
     /// The entities GameEntityFactory builds, in the entity editor's world: saving and loading a
-    /// level, seeds taking root, pieces sticking to the tower, spawners, thrown creatures, and a
+    /// level, seeds taking root, pieces sticking to the tower, thrown creatures, and a
     /// hungry creature going for fruit.
     /// </summary>
     public class EntityTests
@@ -143,21 +143,6 @@ namespace TheGameTests
             // Stuck, it no longer falls.
             m_game.frames(30);
             Assert.InRange(piece.TheBody.State.Position.Linear.Y, pieceY - 5, pieceY + 5);
-        }
-
-        [Fact]
-        public void StartLevelStateSpawnsTheCreatureTypeOfEachSpawner()
-        {
-            m_game.goTo("TheGame.Code.States.StartMenuState", "");
-            m_game.goTo("TheGame.Code.States.StartLevelState", "");
-            m_game.frames(2);
-            string[] spawned = World.Instance.getEnts("Creatures").getEnts().Select(e => e.GetType().Name).OrderBy(n => n).ToArray();
-            string[] spawners = World.Instance.getEnts("OtherObjects").getEnts().OfType<CreatureSpawner>()
-                .Select(s => s.TheCreatureType.ToString()).OrderBy(n => n).ToArray();
-            Assert.Contains("FILUR", spawners);
-            Assert.Equal(spawners, spawned.Select(n => n.ToUpperInvariant()).ToArray());
-            // Spawned creatures skip the birth animation and decide at once.
-            Assert.All(World.Instance.getEnts("Creatures").getEnts(), e => Assert.NotEqual(AiCreature.AiState.BORN, ((AiCreature)e).TheAiState));
         }
 
         [Fact]

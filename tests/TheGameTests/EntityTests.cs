@@ -82,6 +82,8 @@ namespace TheGameTests
             f.createMoon(5100, 300);
             f.createMoonSign(5300, 900);
             f.createCreatureSpawner(5500, 900, CreatureSpawner.CreatureType.SNAIL);
+            // Paused, so the falling seed can't take root before the save however slow the frames.
+            World.Instance.Paused = true;
             m_game.frames(2);
             string[] saved = typeNames();
             Assert.Equal(24, saved.Length);
@@ -172,8 +174,7 @@ namespace TheGameTests
             Filur filur = GameEntityFactory.Instance.createFilur(3500, 990);
             filur.TheAiState = AiCreature.AiState.IDLE;
             // With no fruit about, it wanders.
-            m_game.frames(60);
-            Assert.Equal(AiCreature.AiState.RANDOM, filur.TheAiState);
+            Assert.True(runUntil(() => filur.TheAiState == AiCreature.AiState.RANDOM, 60));
             // The far fruit lies beyond the 1500 a filur searches, and stays farther than the near one
             // however far the filur wanders first.
             Fruit near = GameEntityFactory.Instance.createFruit(filur.X - 200, 980, Fruit.FruitType.BLUEBERRY);

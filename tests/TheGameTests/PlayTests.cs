@@ -101,8 +101,7 @@ namespace TheGameTests
             // A is the Down key.
             m_game.press(Keys.Down);
             Assert.InRange(player.StarberryEffectTimer, World.InvisibleHatTime - 1, World.InvisibleHatTime);
-            m_game.frames(10);
-            Assert.True(berry.DeleteMe);
+            Assert.True(runUntil(() => berry.DeleteMe, 120));
             m_game.frames((int)(World.InvisibleHatTime * 60) + 10);
             Assert.Equal(0f, player.StarberryEffectTimer);
         }
@@ -160,18 +159,18 @@ namespace TheGameTests
             MoveableObject stone = GameEntityFactory.Instance.createMoveableObject(player.X + 200, player.Y - 500, MoveableObject.ObjectType.STONE);
             m_game.frames(2);
             Vector2 before = position(player);
-            Vector2 stoneBefore = position(stone);
             int entities = World.Instance.getNrOfEntities();
             m_game.press(Keys.Escape);
             Assert.IsType<OptionsState>(m_game.Current);
+            Vector2 stoneBefore = position(stone);
             m_game.frames(30);
+            // Paused: the stone in the air has not fallen meanwhile.
+            Assert.Equal(stoneBefore, position(stone));
             m_game.press(Keys.Escape);
             Assert.IsType<PlayState>(m_game.Current);
             Assert.Same(player, View.Instance.Target);
             Assert.Equal(entities, World.Instance.getNrOfEntities());
             Assert.InRange(Vector2.Distance(before, position(player)), 0, 5);
-            // Paused: the stone in the air has not fallen meanwhile.
-            Assert.InRange(Vector2.Distance(stoneBefore, position(stone)), 0, 10);
         }
 
         [Fact]

@@ -13,7 +13,6 @@ namespace TheGame
     {
         private static Tower m_instance;
         private Vector2 m_top;
-        private int m_nrOfPieces;
 
         public Tower()
             : base(GameEntityFactory.PieceType.HEAD)
@@ -27,14 +26,11 @@ namespace TheGame
             get { return m_instance; }
         }
 
+        /// <summary>
+        /// Nothing in the game counts the pieces; the piece that sticks moves the top with setTop.
+        /// </summary>
         public void pieceAdded()
         {
-            m_nrOfPieces++;
-        }
-
-        public int NrOfPieces
-        {
-            get { return m_nrOfPieces; }
         }
 
         public void setTop(float x, float y)

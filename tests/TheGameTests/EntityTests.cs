@@ -137,7 +137,6 @@ namespace TheGameTests
             Piece piece = GameEntityFactory.Instance.createPiece(2000, 300, GameEntityFactory.PieceType.BOOK);
 
             Assert.True(runUntil(() => piece.OnTower, 120));
-            Assert.Equal(1, tower.NrOfPieces);
             Assert.True(piece.IgnoreWhenSearchingForClosest);
             float pieceY = piece.TheBody.State.Position.Linear.Y;
             Assert.True(pieceY < top);

@@ -7,19 +7,10 @@ namespace BloomPostprocess
 {
     public class BloomSettings
     {
-        public readonly string Name;
-
-        public BloomSettings(string name)
-        {
-            Name = name;
-        }
-
         public static BloomSettings[] PresetSettings =
         {
-            new BloomSettings("Default"), new BloomSettings("Soft"), new BloomSettings("Desaturated"),
-            new BloomSettings("Saturated"), new BloomSettings("Blurry"), new BloomSettings("Subtle"),
-            new BloomSettings("Bright"), new BloomSettings("Dark"), new BloomSettings("Glow"),
-            new BloomSettings("Garden"),
+            new BloomSettings(), new BloomSettings(), new BloomSettings(), new BloomSettings(), new BloomSettings(),
+            new BloomSettings(), new BloomSettings(), new BloomSettings(), new BloomSettings(), new BloomSettings(),
         };
     }
 

@@ -36,13 +36,6 @@ namespace TheGameTests
             return GroundFactory.Instance.createGroundLine(a, b, GroundLine.LineType.NORMAL);
         }
 
-        private bool runUntil(Func<bool> condition, int maxFrames)
-        {
-            for (int i = 0; i < maxFrames && !condition(); i++)
-                m_game.frames(1);
-            return condition();
-        }
-
         private static T one<T>() where T : Entity
         {
             return World.Instance.getAllEnts().OfType<T>().Single();
@@ -116,7 +109,7 @@ namespace TheGameTests
             Seed grassSeed = GameEntityFactory.Instance.createSeed(3000, 900, Seed.SeedType.SMOKE_HOLE);
             Seed treeSeed = GameEntityFactory.Instance.createSeed(4000, 900, Seed.SeedType.STARBERRY_TREE);
 
-            Assert.True(runUntil(() => flowerSeed.DeleteMe && grassSeed.DeleteMe && treeSeed.DeleteMe, 120));
+            Assert.True(m_game.runUntil(() => flowerSeed.DeleteMe && grassSeed.DeleteMe && treeSeed.DeleteMe, 120));
             m_game.frames(1);
             Assert.Empty(World.Instance.getAllEnts().OfType<Seed>());
             Flower flower = one<Flower>();
@@ -136,7 +129,7 @@ namespace TheGameTests
             float top = tower.getTopPoint().Y;
             Piece piece = GameEntityFactory.Instance.createPiece(2000, 300, GameEntityFactory.PieceType.BOOK);
 
-            Assert.True(runUntil(() => piece.OnTower, 120));
+            Assert.True(m_game.runUntil(() => piece.OnTower, 120));
             Assert.True(piece.IgnoreWhenSearchingForClosest);
             float pieceY = piece.TheBody.State.Position.Linear.Y;
             Assert.True(pieceY < top);
@@ -152,7 +145,7 @@ namespace TheGameTests
             level();
             Filur filur = GameEntityFactory.Instance.createFilur(2000, 990);
             filur.TheAiState = AiCreature.AiState.IDLE;
-            Assert.True(runUntil(() => filur.currentMovement() == "TheGame.WalkingOnGround" && filur.GroundDown, 60));
+            Assert.True(m_game.runUntil(() => filur.currentMovement() == "TheGame.WalkingOnGround" && filur.GroundDown, 60));
 
             float y = filur.TheBody.State.Position.Linear.Y;
             filur.setMovement("TheGame.Thrown");
@@ -161,7 +154,7 @@ namespace TheGameTests
             Assert.Equal("TheGame.Thrown", filur.currentMovement());
 
             float highest = y;
-            Assert.True(runUntil(() => { highest = Math.Min(highest, filur.TheBody.State.Position.Linear.Y); return filur.currentMovement() == "TheGame.WalkingOnGround"; }, 240));
+            Assert.True(m_game.runUntil(() => { highest = Math.Min(highest, filur.TheBody.State.Position.Linear.Y); return filur.currentMovement() == "TheGame.WalkingOnGround"; }, 240));
             Assert.True(highest < y - 50);
             Assert.True(filur.GroundDown);
         }
@@ -173,7 +166,7 @@ namespace TheGameTests
             Filur filur = GameEntityFactory.Instance.createFilur(3500, 990);
             filur.TheAiState = AiCreature.AiState.IDLE;
             // With no fruit about, it wanders.
-            Assert.True(runUntil(() => filur.TheAiState == AiCreature.AiState.RANDOM, 60));
+            Assert.True(m_game.runUntil(() => filur.TheAiState == AiCreature.AiState.RANDOM, 60));
             // The far fruit lies beyond the 1500 a filur searches, and stays farther than the near one
             // however far the filur wanders first.
             Fruit near = GameEntityFactory.Instance.createFruit(filur.X - 200, 980, Fruit.FruitType.BLUEBERRY);
@@ -181,13 +174,13 @@ namespace TheGameTests
             filur.ChangeStateTimer = 0;
 
             float hunger = 0;
-            Assert.True(runUntil(() => { if (filur.TheAiState != AiCreature.AiState.EAT) hunger = filur.Hunger; return filur.TheAiState == AiCreature.AiState.EAT; }, 900));
+            Assert.True(m_game.runUntil(() => { if (filur.TheAiState != AiCreature.AiState.EAT) hunger = filur.Hunger; return filur.TheAiState == AiCreature.AiState.EAT; }, 900));
             Assert.Equal(Fruit.FruitPhase.GETTING_EATEN, near.TheFruitPhase);
             Assert.NotEqual(Fruit.FruitPhase.GETTING_EATEN, far.TheFruitPhase);
             // Eating takes the blueberry's food value off the hunger.
             Assert.InRange(filur.Hunger, hunger - 41, hunger - 39);
 
-            Assert.True(runUntil(() => near.DeleteMe, 120));
+            Assert.True(m_game.runUntil(() => near.DeleteMe, 120));
             Assert.False(far.DeleteMe);
         }
     }

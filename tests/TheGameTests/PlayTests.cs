@@ -33,16 +33,8 @@ namespace TheGameTests
             m_game.frames(2);
             Assert.IsType<PlayState>(m_game.Current);
             Player player = World.Instance.getEnts("OtherObjects").getEnts().OfType<Player>().Single();
-            Assert.True(runUntil(() => player.GroundDown && player.currentMovement() == "TheGame.WalkingOnGround", 300));
+            Assert.True(m_game.runUntil(() => player.GroundDown && player.currentMovement() == "TheGame.WalkingOnGround", 300));
             return player;
-        }
-
-        /// <summary>Frames until the condition holds (the game may run several updates in a frame).</summary>
-        private bool runUntil(System.Func<bool> condition, int maxFrames)
-        {
-            for (int i = 0; i < maxFrames && !condition(); i++)
-                m_game.frames(1);
-            return condition();
         }
 
         private static Vector2 position(Entity entity)
@@ -64,7 +56,7 @@ namespace TheGameTests
 
             m_game.press(Keys.Space);
             Assert.Equal("TheGame.Jumping", player.currentMovement());
-            Assert.True(runUntil(() => position(player).Y < start.Y - 40, 30));
+            Assert.True(m_game.runUntil(() => position(player).Y < start.Y - 40, 30));
             // Jump again in the air.
             m_game.press(Keys.Space);
             Assert.Equal("TheGame.Fly", player.currentMovement());
@@ -88,7 +80,7 @@ namespace TheGameTests
             m_game.press(Keys.Enter);
             Assert.Null(player.CarriedObject);
             Assert.False(stone.Carried);
-            Assert.True(runUntil(() => stone.X < player.X - 300, 120));
+            Assert.True(m_game.runUntil(() => stone.X < player.X - 300, 120));
         }
 
         [Fact]
@@ -101,7 +93,7 @@ namespace TheGameTests
             // A is the Down key.
             m_game.press(Keys.Down);
             Assert.InRange(player.StarberryEffectTimer, World.InvisibleHatTime - 1, World.InvisibleHatTime);
-            Assert.True(runUntil(() => berry.DeleteMe, 120));
+            Assert.True(m_game.runUntil(() => berry.DeleteMe, 120));
             m_game.frames((int)(World.InvisibleHatTime * 60) + 10);
             Assert.Equal(0f, player.StarberryEffectTimer);
         }
@@ -113,12 +105,12 @@ namespace TheGameTests
             m_game.press(Keys.Home);
             Assert.Equal("TheGame.TeleportHomeWhenFlooded", player.currentMovement());
             // Three seconds under way, then the plopp at the top (which rises as pieces stick).
-            Assert.True(runUntil(() => player.currentMovement() != "TheGame.TeleportHomeWhenFlooded", 300));
+            Assert.True(m_game.runUntil(() => player.currentMovement() != "TheGame.TeleportHomeWhenFlooded", 300));
             Vector2 top = Tower.Instance.getTopPoint();
             Assert.InRange(position(player).X, top.X - 50, top.X + 50);
             Assert.InRange(position(player).Y, top.Y - 100, top.Y + 100);
 
-            Assert.True(runUntil(() => player.currentMovement() != "TheGame.Plopp", 120));
+            Assert.True(m_game.runUntil(() => player.currentMovement() != "TheGame.Plopp", 120));
             player.setPosition(player.X, Sea.Instance.Level + 300);
             m_game.frames(2);
             Assert.Equal("TheGame.TeleportHomeWhenFlooded", player.currentMovement());
@@ -131,9 +123,9 @@ namespace TheGameTests
             FieldInfo image = typeof(HelpManager).GetField("m_image", BindingFlags.NonPublic | BindingFlags.Instance);
             Player player = newGame();
             HelpSign sign = GameEntityFactory.Instance.createHelpSign(player.X, player.Y - 100, "HelpEat");
-            Assert.True(runUntil(() => (string)image.GetValue(HelpManager.Instance) == "HelpEat", 120));
+            Assert.True(m_game.runUntil(() => (string)image.GetValue(HelpManager.Instance) == "HelpEat", 120));
             sign.setPosition(sign.X, sign.Y - 5000);
-            Assert.True(runUntil(() => (string)image.GetValue(HelpManager.Instance) != "HelpEat", 60));
+            Assert.True(m_game.runUntil(() => (string)image.GetValue(HelpManager.Instance) != "HelpEat", 60));
 
             GameEntityFactory.Instance.createWaterTap(player.X + 40, player.Y - 50);
             m_game.frames(2);

@@ -48,6 +48,14 @@ namespace TheGameTests
             typeof(Keyboard).GetMethod("SetKeys", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new List<Keys>(keys) });
         }
 
+        /// <summary>Frames until the condition holds (the game may run several updates in a frame).</summary>
+        public bool runUntil(System.Func<bool> condition, int maxFrames)
+        {
+            for (int i = 0; i < maxFrames && !condition(); i++)
+                frames(1);
+            return condition();
+        }
+
         /// <summary>Presses the keys together for one frame and releases them for one.</summary>
         public void press(params Keys[] keys)
         {

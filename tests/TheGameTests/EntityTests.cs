@@ -166,7 +166,8 @@ namespace TheGameTests
             Filur filur = GameEntityFactory.Instance.createFilur(3500, 990);
             filur.TheAiState = AiCreature.AiState.IDLE;
             // With no fruit about, it wanders.
-            Assert.True(m_game.runUntil(() => filur.TheAiState == AiCreature.AiState.RANDOM, 60));
+            m_game.frames(60);
+            Assert.Equal(AiCreature.AiState.RANDOM, filur.TheAiState);
             // The far fruit lies beyond the 1500 a filur searches, and stays farther than the near one
             // however far the filur wanders first.
             Fruit near = GameEntityFactory.Instance.createFruit(filur.X - 200, 980, Fruit.FruitType.BLUEBERRY);

@@ -42,6 +42,8 @@ namespace TheGame.Code.States
         public override void enter(string creationString)
         {
             World.Instance.Paused = false;
+            // StartLevelState sets the sea level after the world's reset has placed the water.
+            World.Instance.changeWaterLevelPhysics();
             foreach (Entity e in World.Instance.getEnts("OtherObjects").getEnts())
             {
                 if (e is Player)

@@ -154,7 +154,10 @@ namespace PerfectGameEngine
                     collisionHandling();
                 }
                 // Collisions are dropped after one update whether or not they were handled.
-                m_e.Clear();
+                lock (m_e)
+                {
+                    m_e.Clear();
+                }
             }
         }
 

@@ -144,7 +144,12 @@ namespace TheGame
         public bool OnTower
         {
             get { return m_onTower; }
-            set { m_onTower = value; }
+            set
+            {
+                m_onTower = value;
+                // A piece on the tower is never lifted.
+                IgnoreWhenSearchingForClosest = value;
+            }
         }
 
         #region SaveAndLoad
@@ -162,7 +167,7 @@ namespace TheGame
         {
             // The locked rotation and position are not saved, so a piece loaded as on-tower keeps
             // rotation 0 until it touches another piece.
-            m_onTower = XmlHelpReader.readBool(xmlNodeList);
+            OnTower = XmlHelpReader.readBool(xmlNodeList);
             base.load(xmlNodeList);
         }
 

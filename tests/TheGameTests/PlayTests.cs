@@ -111,6 +111,9 @@ namespace TheGameTests
             Assert.InRange(position(player).Y, top.Y - 100, top.Y + 100);
 
             Assert.True(m_game.runUntil(() => player.currentMovement() != "TheGame.Plopp", 120));
+            // The tower's base, a piece the level loads on the tower, is within reach: it can't be lifted.
+            m_game.press(Keys.Enter);
+            Assert.Null(player.CarriedObject);
             player.setPosition(player.X, Sea.Instance.Level + 300);
             m_game.frames(2);
             Assert.Equal("TheGame.TeleportHomeWhenFlooded", player.currentMovement());

@@ -246,10 +246,14 @@ namespace TheGameTests
                 m_game.frames(1);
                 if (i == 2)
                 {
-                    // A piece besides the tower: Ctrl and the wheel pick the next piece type.
+                    // A piece besides the tower: Ctrl and the wheel pick the next piece type; fifteen
+                    // steps pass BASE, the last, and come round to FRAME.
                     TestGame.hold(Keys.LeftControl);
-                    wheelDown();
-                    m_game.frames(1);
+                    for (int step = 0; step < 15; step++)
+                    {
+                        wheelDown();
+                        m_game.frames(1);
+                    }
                     TestGame.hold();
                     mouse(30 + i * 20, 260, "mousedown 1");
                     m_game.frames(1);

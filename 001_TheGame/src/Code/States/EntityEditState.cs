@@ -242,6 +242,11 @@ namespace TheGame.Code.States
                 else
                 {
                     m_pieceToCreate++;
+                    // Past BASE, the last piece type, the choice wraps to HEAD.
+                    if (m_pieceToCreate > GameEntityFactory.PieceType.BASE)
+                    {
+                        m_pieceToCreate = GameEntityFactory.PieceType.HEAD;
+                    }
                     // The help-text index moves in step with the piece type. It is clamped to the
                     // range 0 to m_helpTexts.Count - 1, so it never wraps. With nine texts,
                     // scrolling down from 8 stays at 8.

@@ -49,9 +49,6 @@ namespace EngineTests
 
         public PhysicsEngine Physics { get { return m_physicsEngine; } }
 
-        /// <summary>Calls of physicsUpdate by the physics timer so far.</summary>
-        public int PhysicsSteps { get { return m_upsCounter; } }
-
         /// <summary>An empty level (World.reset) with the sea at the given level.</summary>
         public void newLevel(float seaLevel)
         {
@@ -67,11 +64,6 @@ namespace EngineTests
             while (!condition() && watch.Elapsed.TotalSeconds < seconds)
                 RunOneFrame();
             return condition();
-        }
-
-        public void run(double seconds)
-        {
-            runUntil(() => false, seconds);
         }
     }
 

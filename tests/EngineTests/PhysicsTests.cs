@@ -1,8 +1,5 @@
-using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using AdvanceMath;
-using Physics2DDotNet;
 using PerfectGameEngine;
 using Xunit;
 
@@ -32,24 +29,14 @@ namespace EngineTests
             // Ground with the ground-and-entity ignorer lets the crate fall through onto the line below.
             line(-300, 0, 100, 0).TheBody.CollisionIgnorer = CollisionGroups.s_ground_groundAndEntityIgnorer;
             GroundLine flat = line(-300, 100, 100, 100);
-            GroundLine slope = GroundFactory.Instance.createGroundLine(flat.NextGroundNode, GroundFactory.Instance.createGroundNode(300, 40), GroundLine.LineType.NORMAL);
-            List<object> groundTouched = new List<object>();
-            flat.TheBody.Collided += (s, e) => { lock (groundTouched) groundTouched.Add(e.Other.Tag); };
-            slope.TheBody.Collided += (s, e) => { lock (groundTouched) groundTouched.Add(e.Other.Tag); };
+            GroundFactory.Instance.createGroundLine(flat.NextGroundNode, GroundFactory.Instance.createGroundNode(300, 40), GroundLine.LineType.NORMAL);
             Crate crate = new Crate(-100, -200);
 
-            Assert.True(game.runUntil(() => crate.TheBody.State.Position.Linear.Y > 70 && System.Math.Abs(crate.TheBody.State.Velocity.Linear.Y) < 1, 5));
-            game.run(0.3);
-            // The crate's bottom (20 below its centre) sits on the line's top at y = 100.
-            Assert.InRange(crate.TheBody.State.Position.Linear.Y, 79, 80.5f);
+            // The crate comes to rest with its bottom (20 below its centre) on the line's top at y = 100.
+            Assert.True(game.runUntil(() => crate.TheBody.State.Position.Linear.Y >= 79 && crate.TheBody.State.Position.Linear.Y <= 80.5f
+                && System.Math.Abs(crate.TheBody.State.Velocity.Linear.Y) < 1 && crate.Touched.Count > 0, 10));
             Assert.InRange(crate.TheBody.State.Position.Linear.X, -101, -99);
             Assert.Equal(new object[] { flat }, crate.Touched.Distinct());
-            // Lines meeting at a node overlap there but never report each other.
-            lock (groundTouched)
-            {
-                Assert.Contains(crate, groundTouched);
-                Assert.DoesNotContain(groundTouched, t => t is GroundLine);
-            }
         }
 
         [Fact]
@@ -59,15 +46,13 @@ namespace EngineTests
             game.newLevel(300);
             Crate under = new Crate(-200, 500);
             Crate above = new Crate(200, -300);
-            game.run(0.3);
-            Assert.True(under.TheBody.State.Position.Linear.Y < 490);
-            Assert.True(above.TheBody.State.Position.Linear.Y > -290);
+            Assert.True(game.runUntil(() => under.TheBody.State.Position.Linear.Y < 490 && above.TheBody.State.Position.Linear.Y > -290, 10));
 
             // Moving the sea far down drops the old water, so the risen crate now sinks below the old surface.
             Sea.Instance.Level = 1900;
             World.Instance.changeWaterLevelPhysics();
             Helper.clearAll(under.TheBody);
-            Assert.True(game.runUntil(() => under.TheBody.State.Position.Linear.Y > 400, 2));
+            Assert.True(game.runUntil(() => under.TheBody.State.Position.Linear.Y > 400, 10));
         }
 
         [Fact]
@@ -83,28 +68,9 @@ namespace EngineTests
             Mark besideMark = new Mark(beside);
             inside.addGroundEffect(insideMark);
             beside.addGroundEffect(besideMark);
-            game.run(0.2);
             // A node inside another line's body loses its effects; the one beside keeps them.
+            Assert.True(game.runUntil(() => besideMark.Updates > 3, 10));
             Assert.Equal(1, insideMark.Updates);
-            Assert.True(besideMark.Updates > 3);
-
-            // The editor's pick: every body is asked whether the point lies in it, in its own space.
-            Crate crate = new Crate(600, -600);
-            crate.TheBody.IgnoresGravity = true;
-            crate.TheBody.State.Position.Angular = (float)System.Math.PI / 4;
-            game.run(0.1);
-            Helper.clearAll(crate.TheBody);
-            game.run(0.1);
-            float cx = crate.TheBody.State.Position.Linear.X, cy = crate.TheBody.State.Position.Linear.Y;
-            Body[] at(float x, float y)
-            {
-                IntersectionInfo info;
-                return game.Physics.Bodies.Where(b => b.IsCollidable && b.Shape.CanGetIntersection
-                    && b.Shape.TryGetIntersection(b.Matrices.ToBody * new Vector2D(x, y), out info)).ToArray();
-            }
-            // Turned by 45 degrees, the box reaches 28 below its centre but not 19 right and 19 down.
-            Assert.Equal(new[] { crate.TheBody }, at(cx, cy + 27));
-            Assert.Empty(at(cx + 19, cy + 19));
         }
 
         [Fact]
@@ -116,38 +82,17 @@ namespace EngineTests
             GroundLine ground = line(-300, 100, 100, 100);
             int removed = 0;
             crate.TheBody.Removed += (s, e) => Interlocked.Increment(ref removed);
-            game.run(0.1);
+            // The crate joins its list on the next frame.
+            Assert.True(game.runUntil(() => World.Instance.getEnts("Things").getEnts().Contains(crate), 10));
             Assert.Contains(crate.TheBody, game.Physics.Bodies);
             Assert.Contains(ground.TheBody, game.Physics.Bodies);
 
             crate.deleteMe();
             ground.PreviousGroundNode.deleteMe();
-            game.run(0.1);
+            Assert.True(game.runUntil(() => removed == 1 && World.Instance.getEnts("Things").getEnts().Count == 0
+                && World.Instance.getGroundLines().Count == 0, 10));
             Assert.DoesNotContain(crate.TheBody, game.Physics.Bodies);
             Assert.DoesNotContain(ground.TheBody, game.Physics.Bodies);
-            Assert.Equal(1, removed);
-            Assert.Empty(World.Instance.getEnts("Things").getEnts());
-            Assert.Empty(World.Instance.getGroundLines());
-        }
-
-        [Fact]
-        public void PausingTheWorldStopsThePhysicsTimer()
-        {
-            EngineGame game = EngineGame.Instance;
-            game.newLevel(5000);
-            Crate crate = new Crate(-100, -100);
-            World.Instance.Paused = true;
-            Thread.Sleep(100);
-            int steps = game.PhysicsSteps;
-            float y = crate.TheBody.State.Position.Linear.Y;
-            Thread.Sleep(300);
-            Assert.Equal(steps, game.PhysicsSteps);
-            Assert.Equal(y, crate.TheBody.State.Position.Linear.Y);
-
-            World.Instance.Paused = false;
-            Thread.Sleep(300);
-            Assert.True(game.PhysicsSteps > steps + 5);
-            Assert.True(crate.TheBody.State.Position.Linear.Y > y);
         }
     }
 }

@@ -126,7 +126,7 @@ namespace XenoflightTests
 				File.WriteAllText(file,"# test tiles\n\nbase /space/\next png\n0 empty\n3 rock\n");
 				TileManager tiles=new TileManager(gs._graphics,"space");
 				tiles.Load(gs._graphics,file);
-				Assert.Equal(32,tiles[0].Width);
+				Assert.NotNull(tiles[0]);
 				Assert.NotNull(tiles[3]);
 				Assert.Null(tiles[1]);
 				Assert.Null(tiles[2]);

@@ -79,11 +79,10 @@ namespace TheGame
                     {
                         if (!m_onTower)
                         {
-                            m_onTower = true;
+                            OnTower = true;
                             m_lockedRotation = m_body.State.Position.Angular;
                             m_lockedX = m_x;
                             m_lockedY = m_y;
-                            IgnoreWhenSearchingForClosest = true;
                             m_body.IgnoresGravity = true;
                             Tower.Instance.pieceAdded();
                             // The tower top is moved 300 units above the piece that just stuck.

@@ -134,9 +134,10 @@ namespace TheGame
                 }
                 else if ((int)m_frame >= m_nrOfFrames)
                 {
-                    // Holds the last frame for non-looping animations. With 8 frames and dt *
-                    // speed 0.2, m_frame becomes 7.8, which truncates to frame 7.
-                    m_frame = m_nrOfFrames - (dt * m_animationSpeed);
+                    // Holds the last frame for non-looping animations: with 8 frames, m_frame
+                    // becomes the float just under 8, which truncates to frame 7, and any next step
+                    // reaches 8 again, so the end stays flagged.
+                    m_frame = System.MathF.BitDecrement(m_nrOfFrames);
                     m_animationEnded = true;
                 }
                 else

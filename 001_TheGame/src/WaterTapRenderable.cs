@@ -36,7 +36,7 @@ namespace TheGame
                 }
                 else if ((int)m_frame >= m_nrOfFrames)
                 {
-                    m_frame = m_nrOfFrames - dt * m_animationSpeed;
+                    m_frame = System.MathF.BitDecrement(m_nrOfFrames);
                     m_animationEnded = true;
                 }
                 else

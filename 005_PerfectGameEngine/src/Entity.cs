@@ -98,6 +98,7 @@ namespace PerfectGameEngine
             m_deleteMe = false;
             m_carried = false;
             m_liftable = false;
+            m_ignoreWhenSearchingForClosest = false;
             m_physicsEngine = null;
             // A new list rather than Clear, so a list still held by an earlier event handler is
             // not shared.
@@ -148,14 +149,15 @@ namespace PerfectGameEngine
             {
                 control(dt);
 
-                
-                if (m_e.Count > 0)
-                {
-                    collisionHandling();
-                }
-                // Collisions are dropped after one update whether or not they were handled.
+                // Handled and cleared under the lock that bodyCollided takes, so no collision
+                // reported in between is cleared unhandled.
                 lock (m_e)
                 {
+                    if (m_e.Count > 0)
+                    {
+                        collisionHandling();
+                    }
+                    // Collisions are dropped after one update whether or not they were handled.
                     m_e.Clear();
                 }
             }

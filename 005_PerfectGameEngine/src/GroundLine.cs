@@ -240,13 +240,15 @@ namespace PerfectGameEngine
         }
 
         /// <summary>
-        /// The body's lifetime is expired so the physics engine drops it, and listeners hear about
-        /// the removal.
+        /// The body's lifetime is expired so the physics engine drops it, the line stops listening
+        /// to its nodes, and listeners hear about the removal.
         /// </summary>
         public void deleteMe()
         {
             m_deleteMe = true;
             m_body.Lifetime.IsExpired = true;
+            m_previousGroundNode.ChangeEvent -= onGroundNodeChangeEvent;
+            m_nextGroundNode.ChangeEvent -= onGroundNodeChangeEvent;
             if (ChangeEvent != null)
                 ChangeEvent(this, new GroundLineChangeEventArgs(GroundLineChangeEventArgs.KindOfChange.Deleted));
         }

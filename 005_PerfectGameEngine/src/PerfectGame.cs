@@ -47,7 +47,7 @@ namespace PerfectGameEngine
         protected int m_gps = 0;
         public static bool m_showStats = false;						  // Whether the current fps, number of entities etc are to be shown.
 
-        private GameTime m_latestRealTime;                    // This is used for the calculation of trueDt.
+        private System.Diagnostics.Stopwatch m_latestRealTime = new System.Diagnostics.Stopwatch(); // This is used for the calculation of trueDt.
         /// <summary>
         /// Milliseconds between the last two Update calls, despite being a double set from a float
         /// literal; 0 until the second Update.
@@ -244,9 +244,9 @@ namespace PerfectGameEngine
             m_audioEngine.Update();
 
             // Calculate trueDt.
-            if (m_latestRealTime != null)
-                m_trueDt = gameTime.ElapsedGameTime.TotalMilliseconds - m_latestRealTime.ElapsedGameTime.TotalMilliseconds;
-            m_latestRealTime = gameTime;
+            if (m_latestRealTime.IsRunning)
+                m_trueDt = m_latestRealTime.Elapsed.TotalMilliseconds;
+            m_latestRealTime.Restart();
 
             // When NumPad1 turns updates off, states, input and the state machine freeze, but the
             // stats overlay and the NumPad toggles still run so updates can be turned back on.
@@ -312,8 +312,9 @@ namespace PerfectGameEngine
                         throw new Exception("Can't find state " + m_state.ChangeToThisState + "!");
                     }
 
-                    //Enter the new state.
-                    m_state.enter(creationString);
+                    //Enter the new state; on "QUIT" no state was found and none is entered.
+                    if (findState)
+                        m_state.enter(creationString);
 
                     // If the new state is quit, close the game.
                     if (m_state.ChangeToThisState == "QUIT")

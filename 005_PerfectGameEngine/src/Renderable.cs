@@ -279,9 +279,9 @@ namespace PerfectGameEngine
                 {
                     if ( (int)m_frame >= m_nrOfFrames )
                     {
-                        // Holds just under m_nrOfFrames so the next frame's step lands on the last
-                        // frame again and animationEnded stays true.
-                        m_frame = m_nrOfFrames - dt * m_animationSpeed;
+                        // Holds just under m_nrOfFrames, on the last frame, so any next step reaches
+                        // m_nrOfFrames again and animationEnded stays true.
+                        m_frame = System.MathF.BitDecrement(m_nrOfFrames);
                         m_animationEnded = true;
                     }
                     else

@@ -287,7 +287,10 @@ namespace PerfectGameEngine
                     addEntityToList( e );
                     // An entity added this frame is taken off the pending-remove list, so add wins
                     // over an earlier remove.
-                    m_entsRemovesThisFrame.Remove( e.Entity );
+                    lock ( m_entsRemovesThisFrame )
+                    {
+                        m_entsRemovesThisFrame.Remove( e.Entity );
+                    }
                 }
                 m_entsAddsThisFrame.Clear();
             }
@@ -325,6 +328,11 @@ namespace PerfectGameEngine
             lock ( m_entsRemovesThisFrame )
             {
                 m_entsRemovesThisFrame.Add( entity );
+            }
+            // A remove after an add that is still queued wins: the entity is never added.
+            lock ( m_entsAddsThisFrame )
+            {
+                m_entsAddsThisFrame.RemoveAll( e => e.Entity == entity );
             }
         }
 

@@ -180,10 +180,8 @@ namespace TheGame
                     m_creatureMovements[m_currentMovement].right();
                     m_direction = Direction.RIGHT;
                 }
-                // This compares against the previous target's height, because m_targetY is only
-                // updated below. Flight is chosen when the old target was more than 50 units above
-                // or below.
-                if (Math.Abs(m_y - m_targetY) > 50.0F)
+                // Flight is chosen when the fruit is more than 50 units above or below.
+                if (Math.Abs(m_y - closestFruit.Y) > 50.0F)
                 {
                     setMovement("TheGame.BirdFlying");
                 }
@@ -212,7 +210,7 @@ namespace TheGame
                     m_creatureMovements[m_currentMovement].right();
                     m_direction = Direction.RIGHT;
                 }
-                if (Math.Abs(m_y - m_targetY) > 50.0F)
+                if (Math.Abs(m_y - closestBird.Y) > 50.0F)
                 {
                     setMovement("TheGame.BirdFlying");
                 }

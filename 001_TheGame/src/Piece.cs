@@ -164,10 +164,11 @@ namespace TheGame
 
         public override void load(XmlNodeList xmlNodeList)
         {
-            // The locked rotation and position are not saved, so a piece loaded as on-tower keeps
-            // rotation 0 until it touches another piece.
+            // The locked rotation is not saved: a piece loaded as on-tower is held at the rotation
+            // it was saved with.
             OnTower = XmlHelpReader.readBool(xmlNodeList);
             base.load(xmlNodeList);
+            m_lockedRotation = m_body.State.Position.Angular;
         }
 
         #endregion

@@ -122,6 +122,11 @@ namespace TheGame
         public override void resetData()
         {
             base.resetData();
+            // The handler setup added goes with the line, so the reused plant hears only its new line.
+            if (m_groundLine != null)
+            {
+                m_groundLine.ChangeEvent -= OnGroundLineChangeEvent;
+            }
             m_groundLine = null;
             m_groundAngle = 0f;
             m_positionAtLine = 0f;
@@ -141,8 +146,8 @@ namespace TheGame
         public void setup(GroundLine groundLine, float positionAtLine, ColorTheme colorTheme)
         {
             m_groundLine = groundLine;
-            // Handler is added on every setup, so it stays registered with the line while the
-            // plant lives.
+            // Handler is added on every setup and taken off in resetData, so it stays registered
+            // with the line while the plant lives.
             m_groundLine.ChangeEvent += OnGroundLineChangeEvent;
             m_positionAtLine = positionAtLine;
             m_maxSize = Helper.random.Next(50, 130) / 100f;

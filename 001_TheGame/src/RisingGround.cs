@@ -34,7 +34,7 @@ namespace TheGame
             // second left the alpha is 1.0.
             if (m_xspeed == 0f)
             {
-                effect.TheRenderable.TintColor = new Color(new Microsoft.Xna.Framework.Vector4(1f, 1f, 1f, m_lifeTime * m_yspeed * 0.01f));
+                effect.TheRenderable.TintColor = new Color(new Microsoft.Xna.Framework.Vector4(1f, 1f, 1f, m_lifeTime * Math.Abs(m_yspeed) * 0.01f));
             }
             else
             {

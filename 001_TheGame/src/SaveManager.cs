@@ -24,8 +24,8 @@ namespace TheGame
     class SaveManager
     {
         /// <summary>
-        /// Pauses the world while writing and unpauses afterwards; if a write throws, the world
-        /// stays paused and the file is left open.
+        /// Pauses the world while writing and unpauses afterwards; if a write throws, the file is
+        /// still closed and the world unpaused.
         /// </summary>
         public static void save(string filename)
         {
@@ -35,54 +35,61 @@ namespace TheGame
             World.Instance.generateUniqueNames();
 
             XmlTextWriter x = new XmlTextWriter(filename, null);
-            x.WriteStartDocument();
-            x.Formatting = Formatting.Indented;
-            // Ground, entity and sea sections all sit under one root element, and load finds them
-            // by tag name anywhere in the document.
-            x.WriteStartElement("root");
+            try
+            {
+                x.WriteStartDocument();
+                x.Formatting = Formatting.Indented;
+                // Ground, entity and sea sections all sit under one root element, and load finds them
+                // by tag name anywhere in the document.
+                x.WriteStartElement("root");
 
-            // save ground nodes and lines
-            x.WriteStartElement("GroundNodes");
-            x.WriteComment("dummy"); // Need to have a comment otherwise the element will skip another tag when saving for some reason!
-            List<GroundNode> gns = World.Instance.getGroundNodes();
-            foreach (GroundNode gn in gns)
-            {
-                gn.save(x);
-            }
-            x.WriteEndElement();
-            x.WriteStartElement("GroundLines");
-            x.WriteComment("dummy");
-            List<GroundLine> gls = World.Instance.getGroundLines();
-            foreach (GroundLine gl in gls)
-            {
-                gl.save(x);
-            }
-            x.WriteEndElement();
-
-            // save ents
-            x.WriteStartElement("Entities");
-            x.WriteComment("dummy");
-            List<Entity> ents = World.Instance.getAllEnts();
-            foreach (Entity e in ents)
-            {
-                // The element name is the runtime type name, such as "TheGame.Piece", and load
-                // looks entities up by exactly that string. Renaming or moving a class to another
-                // namespace orphans its saved data.
-                x.WriteStartElement(e.GetType().ToString());
-                e.save(x);
+                // save ground nodes and lines
+                x.WriteStartElement("GroundNodes");
+                x.WriteComment("dummy"); // Need to have a comment otherwise the element will skip another tag when saving for some reason!
+                List<GroundNode> gns = World.Instance.getGroundNodes();
+                foreach (GroundNode gn in gns)
+                {
+                    gn.save(x);
+                }
                 x.WriteEndElement();
+                x.WriteStartElement("GroundLines");
+                x.WriteComment("dummy");
+                List<GroundLine> gls = World.Instance.getGroundLines();
+                foreach (GroundLine gl in gls)
+                {
+                    gl.save(x);
+                }
+                x.WriteEndElement();
+
+                // save ents
+                x.WriteStartElement("Entities");
+                x.WriteComment("dummy");
+                List<Entity> ents = World.Instance.getAllEnts();
+                foreach (Entity e in ents)
+                {
+                    // The element name is the runtime type name, such as "TheGame.Piece", and load
+                    // looks entities up by exactly that string. Renaming or moving a class to another
+                    // namespace orphans its saved data.
+                    x.WriteStartElement(e.GetType().ToString());
+                    e.save(x);
+                    x.WriteEndElement();
+                }
+                x.WriteEndElement();
+
+                // Save other stuff
+                x.WriteStartElement("Sea");
+                // Stored inside "Sea", which load reads back as the first float of that element.
+                XmlHelpWriter.write<float>(x, "WaterLevel", Sea.Instance.Level);
+                x.WriteEndElement();
+
+                x.WriteFullEndElement();
             }
-            x.WriteEndElement();
-
-            // Save other stuff
-            x.WriteStartElement("Sea");
-            // Stored inside "Sea", which load reads back as the first float of that element.
-            XmlHelpWriter.write<float>(x, "WaterLevel", Sea.Instance.Level);
-            x.WriteEndElement();
-
-            x.WriteFullEndElement();
-            x.Close();
-            World.Instance.Paused = false;
+            finally
+            {
+                // Closed and unpaused even when a write throws.
+                x.Close();
+                World.Instance.Paused = false;
+            }
         }
 
 

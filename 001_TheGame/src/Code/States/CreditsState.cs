@@ -47,6 +47,13 @@ namespace TheGame.Code.States
       // A non-empty string. StartMenuState.enter skips its world reset for any non-empty string,
       // so the sky carries over.
       this.CreationString = "Don't reset";
+      // The wind cue stops with the screen; update starts a new one when it is shown again.
+      if (m_bgSound != null)
+      {
+        m_bgSound.Stop(AudioStopOptions.Immediate);
+        m_bgSound.Dispose();
+        m_bgSound = null;
+      }
     }
 
     public override void update(float dt)

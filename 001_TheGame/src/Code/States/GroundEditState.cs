@@ -227,9 +227,8 @@ namespace TheGame.Code.States
             }
             // Scatters ten grass nodes 10 to 29 units right and -20 to 19 units down from the
             // selected node. The X and Y offsets are read again from the selected node on each
-            // pass. This block does not check m_lPressed, so holding L repeats the scatter every
-            // frame.
-            if (keyboardState.IsKeyDown(Keys.L))
+            // pass. m_lPressed latches the key, so one press scatters once.
+            if (keyboardState.IsKeyDown(Keys.L) && !m_lPressed)
             {
                 if (GroundPainter.Instance.SelectedGroundNode != null)
                 {

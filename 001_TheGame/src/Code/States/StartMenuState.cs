@@ -106,7 +106,13 @@ namespace TheGame.Code.States
     /// </summary>
     public override void exit()
     {
-
+      // The wind cue stops with the menu; update starts a new one when the menu is shown again.
+      if (m_music != null)
+      {
+        m_music.Stop(AudioStopOptions.Immediate);
+        m_music.Dispose();
+        m_music = null;
+      }
     }
 
     public override void update(float dt)

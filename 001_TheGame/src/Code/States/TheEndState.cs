@@ -53,6 +53,13 @@ namespace TheGame.Code.States
             // Marks the creation string so the next state can tell it was left from here, not
             // freshly entered.
             base.CreationString = "Don't reset";
+            // The wind cue stops with the screen; update starts a new one when it is shown again.
+            if (this.m_bgSound != null)
+            {
+                this.m_bgSound.Stop(AudioStopOptions.Immediate);
+                this.m_bgSound.Dispose();
+                this.m_bgSound = null;
+            }
         }
 
         /// <summary>

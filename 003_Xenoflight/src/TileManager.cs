@@ -49,7 +49,7 @@ namespace Xenoflight
 		public void Load(GraphicsDeviceManager graphics,string filename)
 		{
 			Dictionary<int,Texture2D>textures=new Dictionary<int,Texture2D>();
-			StreamReader st=new StreamReader(filename);
+			using StreamReader st=new StreamReader(filename);
 			// The base directory is appended directly to Paths.Tiles, so it needs its own
 			// separators.
 			string baseDir="/";

@@ -1,4 +1,4 @@
-// Compile-only stand-in for the Multitouch.Framework.WPF library that 002_ScrollViewerBug uses:
+// Compile-only stand-in for the Multitouch.Framework.WPF library that ScrollViewerBug uses:
 // just the types its files name. It does no touch handling.
 namespace Multitouch.Framework.WPF.Controls
 {

@@ -20,8 +20,8 @@ namespace Xenoflight.Entities.Ships
 		public override Physics2DDotNet.Shape CollisionShape
 		{get{Log.log("xeno.physics.ship","Collision rectangle is "+(_texture.Width/_gameState._tileWidth)+"x"+(_texture.Height/_gameState._tileHeight));
 				// The log reports the texture size in tiles, but the collision shape is always a
-				// fixed 1x2 rectangle. The 0.1 is the polygon's grid spacing.
-				return new Polygon(Polygon.CreateRectangle(1f,2f),0.1f);}}
+				// fixed 1x2 rectangle.
+				return new Polygon(Polygon.CreateRectangle(1f,2f),Constants.physicsGridSize);}}
 		public override float Mass
 		{get{return 105000;}}
 		public override MovementLimits Forwards

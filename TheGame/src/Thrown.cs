@@ -39,38 +39,4 @@ namespace TheGame
         }
 
     }
-
-
-    public class InWater : CreatureMovement
-    {
-        public InWater(Creature creature)
-            : base(creature)
-        {
-
-        }
-        public override void enter()
-        {
-           
-        }
-        public override void update(float dt)
-        {
-            
-        }
-    }
-    public class Eat : CreatureMovement
-    {
-        public Eat(Creature creature)
-            : base(creature)
-        {
-
-        }
-        public override void enter()
-        {
-            
-        }
-        public override void update(float dt)
-        {
-            
-        }
-    }
 }

@@ -133,7 +133,7 @@ namespace TheGame
                     // against every body in contact, so ground slightly below still counts.
                     for (int i = 0; i < 30; i++)
                     {
-                        this.groundDownSubCheck(other, (float)i);
+                        this.groundDownSubCheck(other, i);
                     }
                 }
                 // With no contacts this frame, the last ground body is probed once more so brief
@@ -156,10 +156,10 @@ namespace TheGame
                 {
                     m_groundDown = true;
                     m_latestBody = body;
-                    GroundLine tag = m_latestBody.Tag as GroundLine;
-                    if (tag != null)
+                    GroundLine line = m_latestBody.Tag as GroundLine;
+                    if (line != null)
                     {
-                        if (tag.TheLineType == GroundLine.LineType.SPIKY)
+                        if (line.TheLineType == GroundLine.LineType.SPIKY)
                         {
                             m_onSpikyGround = true;
                             if (!m_immuneToSpikyGround)
@@ -168,8 +168,8 @@ namespace TheGame
                                 // of jitter; it fires for every probe that hits, so it can be
                                 // applied many times in one frame.
                                 Vector2D force = new Vector2D(60000f, 0f);
-                                float num = ((float)Helper.random.NextDouble()) * 0.4f - 0.2f;
-                                force.Angle = (tag.Rotation - 1.57f) + num;
+                                float jitter = ((float)Helper.random.NextDouble()) * 0.4f - 0.2f;
+                                force.Angle = (line.Rotation - 1.57f) + jitter;
                                 m_body.ApplyForce(force);
                                 this.playOuchSound();
                             }
@@ -190,44 +190,44 @@ namespace TheGame
 
         /// <summary>
         /// Matches on ToString, which defaults to the full type name such as "TheGame.Fly". An
-        /// unknown name leaves num equal to Count, which then indexes past the end of the list.
+        /// unknown name leaves index equal to Count, which then indexes past the end of the list.
         /// </summary>
         public void setMovement(string name)
         {
-            int num = 0;
+            int index = 0;
             foreach (CreatureMovement movement in m_creatureMovements)
             {
                 if (movement.ToString() == name)
                 {
                     break;
                 }
-                num++;
+                index++;
             }
             // The pending request is cleared before leaving, so the switch does not repeat next
             // frame.
             m_creatureMovements[m_currentMovement].ChangeToThisMovement = "";
             m_creatureMovements[m_currentMovement].leave();
-            m_currentMovement = num;
+            m_currentMovement = index;
             m_creatureMovements[m_currentMovement].enter();
         }
 
         public bool movementExists(string name)
         {
-            bool flag = false;
+            bool found = false;
             foreach (CreatureMovement movement in m_creatureMovements)
             {
                 if (movement.ToString() == name)
                 {
-                    flag = true;
+                    found = true;
                     break;
                 }
             }
-            return flag;
+            return found;
         }
 
-        public void setGroundDownPoint(Vector2D vector)
+        public void setGroundDownPoint(Vector2D point)
         {
-            m_groundDownPoint = vector;
+            m_groundDownPoint = point;
         }
 
         public bool GroundDown

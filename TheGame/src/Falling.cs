@@ -78,18 +78,18 @@ namespace TheGame
             {
                 this.m_targetXSpeed = 0f;
             }
-            float num = 0.75f;
+            float frictionReduction = 0.75f;
             // Damps horizontal velocity by 25% each frame so air control stays soft.
-            this.m_owner.TheBody.State.Velocity.Linear.X *= num;
+            this.m_owner.TheBody.State.Velocity.Linear.X *= frictionReduction;
             // Steering force is withheld while touching something solid or blocked in front, so
             // the creature is not pushed into walls.
             if ((!this.m_owner.CollisionWithSolidThing && !this.m_owner.CollisionUpFront))
             {
                 // Force is mass times the gap between target speed and current acceleration; for
                 // example, mass 2, target 3 and acceleration 1 give a force of 4.
-                float num2 = this.m_targetXSpeed - this.m_owner.TheBody.State.Acceleration.Linear.X;
-                float num3 = this.m_owner.TheBody.Mass.Mass * num2;
-                Vector2D force = new Vector2D(num3, 0f);
+                float xDelta = this.m_targetXSpeed - this.m_owner.TheBody.State.Acceleration.Linear.X;
+                float xForce = this.m_owner.TheBody.Mass.Mass * xDelta;
+                Vector2D force = new Vector2D(xForce, 0f);
                 this.m_owner.TheBody.ApplyForce(force);
             }
             // Upward motion (negative Y) is cancelled, so a falling creature can never gain

@@ -52,28 +52,28 @@ namespace TheGame
             }
 
             // set animation
-            Animation a = m_renderable as Animation;
+            Animation animation = m_renderable as Animation;
            
             if (m_aiState == AiState.EAT)
             {
-                a.setAll(10f, "PartyHatEat", new Vector2(40f, 140f), 80, true);
+                animation.setAll(10f, "PartyHatEat", new Vector2(40f, 140f), 80, true);
             }
             else if (m_aiState == AiState.SEX)
             {
-                a.setAll(10f, "PartyHatKiss", new Vector2(25f, 53f), 40, true);
+                animation.setAll(10f, "PartyHatKiss", new Vector2(25f, 53f), 40, true);
             }
             else if (m_aiState == AiState.BORN)
             {
                 // Birth and dying show the same frames.
-                a.setAll(15f, "SmallPlopp", new Vector2(75f, 75f), 150, false);
+                animation.setAll(15f, "SmallPlopp", new Vector2(75f, 75f), 150, false);
             }
             else if (m_aiState == AiState.DYING)
             {
-                a.setAll(15f, "SmallPlopp", new Vector2(75f, 75f), 150, false);
+                animation.setAll(15f, "SmallPlopp", new Vector2(75f, 75f), 150, false);
             }
             else
             {
-                a.setAll(40f, "PartyHatWalk", new Vector2(25f, 57f), 40, true);
+                animation.setAll(40f, "PartyHatWalk", new Vector2(25f, 57f), 40, true);
             }
             
             

@@ -20,8 +20,8 @@ namespace TheGame
         public override void setNr(int nr)
         {
             m_nr = nr;
-            FlowerRenderable tmp = m_renderable as FlowerRenderable;
-            tmp.TextureName = "Flower" + nr;
+            FlowerRenderable renderable = m_renderable as FlowerRenderable;
+            renderable.TextureName = "Flower" + nr;
         }
 
         /// <summary>

@@ -56,22 +56,22 @@ namespace TheGame
         /// </summary>
         public override void setNr(int nr)
         {
-            string str = "";
+            string texturePrefix = "";
             if (m_grassType == GrassType.NORMAL)
             {
-                str = "Grass";
+                texturePrefix = "Grass";
             }
             else if (m_grassType == GrassType.SPIKY)
             {
-                str = "SpikyGrass";
+                texturePrefix = "SpikyGrass";
             }
             else if (m_grassType == GrassType.SMOKE_HOLE)
             {
-                str = "SmokeHole";
+                texturePrefix = "SmokeHole";
             }
             m_nr = nr;
             FlowerRenderable renderable = m_renderable as FlowerRenderable;
-            renderable.TextureName = str + m_nr.ToString();
+            renderable.TextureName = texturePrefix + m_nr.ToString();
         }
     }
 }

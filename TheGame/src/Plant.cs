@@ -95,8 +95,8 @@ namespace TheGame
             float previousX = m_groundLine.PreviousGroundNode.X;
             float previousY = m_groundLine.PreviousGroundNode.Y;
             m_groundAngle = m_groundLine.Rotation;
-            m_x = previousX + (float)Math.Cos((double)m_groundAngle) * (float)m_groundLine.Length * m_positionAtLine;
-            m_y = previousY + (float)Math.Sin((double)m_groundAngle) * (float)m_groundLine.Length * m_positionAtLine;
+            m_x = previousX + (float)Math.Cos(m_groundAngle) * (float)m_groundLine.Length * m_positionAtLine;
+            m_y = previousY + (float)Math.Sin(m_groundAngle) * (float)m_groundLine.Length * m_positionAtLine;
         }
 
         /// <summary>
@@ -239,8 +239,7 @@ namespace TheGame
             float colorG = XmlHelpReader.readFloat(xmlNodeList);
             float colorB = XmlHelpReader.readFloat(xmlNodeList);
             // Alpha is not saved and always loads as fully opaque.
-            Microsoft.Xna.Framework.Color color = new Microsoft.Xna.Framework.Color(new Vector4(colorR, colorG, colorB, 1f));
-            m_color = color;
+            m_color = new Microsoft.Xna.Framework.Color(new Vector4(colorR, colorG, colorB, 1f));
             m_swingAge = XmlHelpReader.readFloat(xmlNodeList);
             m_spreadAge = XmlHelpReader.readFloat(xmlNodeList);
             m_shrinkAge = XmlHelpReader.readFloat(xmlNodeList);

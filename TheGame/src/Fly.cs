@@ -72,15 +72,15 @@ namespace TheGame
                 m_owner.MaxFlyingAngle = 15f;
             }
 
-            float x = 0f;
+            float targetXSpeed = 0f;
             // Target horizontal speed is 4000 in the facing direction.
             if (m_owner.TheDirection == Creature.Direction.LEFT)
             {
-                x = -m_flySpeed;
+                targetXSpeed = -m_flySpeed;
             }
             else
             {
-                x = m_flySpeed;
+                targetXSpeed = m_flySpeed;
             }
 
             // add some flying resistance
@@ -177,7 +177,7 @@ namespace TheGame
             
             // Force is mass times the missing horizontal speed, then turned to the flying angle,
             // keeping its magnitude.
-            float deltaX = x - m_owner.TheBody.State.Velocity.Linear.X;
+            float deltaX = targetXSpeed - m_owner.TheBody.State.Velocity.Linear.X;
             
             XYForce.X = m_owner.TheBody.Mass.Mass * deltaX;
             
@@ -219,15 +219,15 @@ namespace TheGame
 
                 // rotate
 
-                float x = MathHelper.ToRadians(270f) - m_flyingAngle;
+                float angleToUp = MathHelper.ToRadians(270f) - m_flyingAngle;
                 
-                // Keeps the mirrored angle below 270 degrees; for 10 degrees, x becomes 260 minus
+                // Keeps the mirrored angle below 270 degrees; for 10 degrees, angleToUp becomes 260 minus
                 // 360, giving 170 degrees.
-                if (x > 0)
+                if (angleToUp > 0)
                 {
-                    x -= MathHelper.TwoPi;
+                    angleToUp -= MathHelper.TwoPi;
                 }
-                m_flyingAngle = MathHelper.ToRadians(270f) + x;
+                m_flyingAngle = MathHelper.ToRadians(270f) + angleToUp;
             }
 
             // Restarts the direction change cooldown even when no turn happens.
@@ -250,8 +250,8 @@ namespace TheGame
 
                 // rotate
 
-                float x = MathHelper.ToRadians(270f) - m_flyingAngle;
-                m_flyingAngle = MathHelper.ToRadians(270f) + x;
+                float angleToUp = MathHelper.ToRadians(270f) - m_flyingAngle;
+                m_flyingAngle = MathHelper.ToRadians(270f) + angleToUp;
             }
 
             m_changeDirectionWhileFlyingCooldownTimer = m_changeDirectionTime;

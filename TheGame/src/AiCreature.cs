@@ -232,7 +232,7 @@ namespace TheGame
 
                     if (m_hunger >= 100f)
                     {
-                        Logger.Instance.log(this.ToString() + " died of starvation at an age of " + m_age + " seconds."); ;
+                        Logger.Instance.log(this.ToString() + " died of starvation at an age of " + m_age + " seconds.");
                     }
                     else if (m_age >= m_deathAge)
                     {

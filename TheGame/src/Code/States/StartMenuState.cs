@@ -38,7 +38,7 @@ namespace TheGame.Code.States
     protected float m_wiggleTimer;
     protected bool m_userSaveExists;
     protected SoundBank m_soundBank;
-    private Cue m_music = null;
+    private Cue m_bgSound = null;
 
     public void setup(SpriteBatch spriteBatch, ContentManager contentManager, SoundBank soundBank)
     {
@@ -107,11 +107,11 @@ namespace TheGame.Code.States
     public override void exit()
     {
       // The wind cue stops with the menu; update starts a new one when the menu is shown again.
-      if (m_music != null)
+      if (m_bgSound != null)
       {
-        m_music.Stop(AudioStopOptions.Immediate);
-        m_music.Dispose();
-        m_music = null;
+        m_bgSound.Stop(AudioStopOptions.Immediate);
+        m_bgSound.Dispose();
+        m_bgSound = null;
       }
     }
 
@@ -186,17 +186,17 @@ namespace TheGame.Code.States
 
       // When the wind cue stops, it is disposed and cleared. The next frame then creates and plays
       // a new one, so the wind loops.
-      if (m_music == null)
+      if (m_bgSound == null)
       {
-        m_music = m_soundBank.GetCue("Wind");
-        m_music.Play();
+        m_bgSound = m_soundBank.GetCue("Wind");
+        m_bgSound.Play();
       }
       else
       {
-        if (m_music.IsStopped)
+        if (m_bgSound.IsStopped)
         {
-          m_music.Dispose();
-          m_music = null;
+          m_bgSound.Dispose();
+          m_bgSound = null;
         }
       }
     }
@@ -215,7 +215,7 @@ namespace TheGame.Code.States
 
       for (int i = 0; i < 4; i++ )
       {
-        Texture2D btexture = null;
+        Texture2D buttonTexture = null;
 
         float wiggle = 0;
         bool isSelected = false;
@@ -227,45 +227,45 @@ namespace TheGame.Code.States
           wiggle = (float)System.Math.Sin((double)m_wiggleTimer) * 4;
           isSelected = true;
         }
-        if (i == 0) btexture = m_newGameButton;
-        if (i == 1) btexture = m_optionsButton;
-        if (i == 2) btexture = m_creditsButton;
-        if (i == 3) btexture = m_exitButton;
+        if (i == 0) buttonTexture = m_newGameButton;
+        if (i == 1) buttonTexture = m_optionsButton;
+        if (i == 2) buttonTexture = m_creditsButton;
+        if (i == 3) buttonTexture = m_exitButton;
         
-        int ny = startY;
+        int buttonY = startY;
 
         // Buttons are right-aligned 60 px from the screen edge, minus the wiggle.
-        int nx = View.Instance.Width - btexture.Width - 60 - (int)wiggle;
+        int buttonX = View.Instance.Width - buttonTexture.Width - 60 - (int)wiggle;
 
-        Color c = Color.White;
+        Color buttonColor = Color.White;
         if (isSelected)
         {
           // Adding the wiggle back cancels it, so the arrows stay still while the button sways.
-          int aX = nx + btexture.Width / 2 - 40 + (int)wiggle;
-          Color ca = Color.White;
-          Color cb = Color.White;
+          int arrowX = buttonX + buttonTexture.Width / 2 - 40 + (int)wiggle;
+          Color arrowUpColor = Color.White;
+          Color arrowDownColor = Color.White;
           // The up arrow is dimmed on the first entry and the down arrow on the last, showing that
           // no further move exists.
-          if (i == 0) ca = new Color(new Vector4(0, 0, 0, 0.3f));
-          m_spriteBatch.Draw(m_arrowUp, new Rectangle(aX, ny-20, m_arrowUp.Width, m_arrowUp.Height), ca);
-          if (i == 3) cb = new Color(new Vector4(0, 0, 0, 0.3f));
-          m_spriteBatch.Draw(m_arrowDown, new Rectangle(aX, ny + btexture.Height, m_arrowDown.Width, m_arrowDown.Height), cb);
+          if (i == 0) arrowUpColor = new Color(new Vector4(0, 0, 0, 0.3f));
+          m_spriteBatch.Draw(m_arrowUp, new Rectangle(arrowX, buttonY-20, m_arrowUp.Width, m_arrowUp.Height), arrowUpColor);
+          if (i == 3) arrowDownColor = new Color(new Vector4(0, 0, 0, 0.3f));
+          m_spriteBatch.Draw(m_arrowDown, new Rectangle(arrowX, buttonY + buttonTexture.Height, m_arrowDown.Width, m_arrowDown.Height), arrowDownColor);
 
         }
         else
         {
           // Unselected buttons are drawn darkened, tinted black at 0.7 alpha.
-          c = new Color(new Vector4(0, 0, 0, 0.7f));
+          buttonColor = new Color(new Vector4(0, 0, 0, 0.7f));
         }
 
-        m_spriteBatch.Draw(btexture, new Rectangle(nx, ny, btexture.Width, btexture.Height),
-        null, c, 0, new Vector2(0, 0), SpriteEffects.None, 0.6f);
+        m_spriteBatch.Draw(buttonTexture, new Rectangle(buttonX, buttonY, buttonTexture.Width, buttonTexture.Height),
+        null, buttonColor, 0, new Vector2(0, 0), SpriteEffects.None, 0.6f);
 
         PerfectGameEngine.NormalTextWriter.Instance.drawString("v 1.0",
           new Vector2(3, PerfectGameEngine.View.Instance.Height - 25));
 
         // Buttons stack downward from 400 px above the bottom, with a 30 px gap between them.
-        startY += btexture.Height + 30;
+        startY += buttonTexture.Height + 30;
       }
 
 

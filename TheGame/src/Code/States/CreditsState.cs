@@ -62,8 +62,7 @@ namespace TheGame.Code.States
       PerfectGameEngine.Wind.Instance.update(dt);
 
       // Same random exposure flicker as the start menu.
-      int r = PerfectGameEngine.Helper.random.Next(0, 2);
-      if (r == 0)
+      if (PerfectGameEngine.Helper.random.Next(0, 2) == 0)
       {
         BloomPostprocess.BloomComponent.Instance.exposureUp(dt * 1.5f);
       }
@@ -101,12 +100,10 @@ namespace TheGame.Code.States
       World.Instance.render(dt, false);
 
       float x, y;
-      KeyboardState k = Keyboard.GetState();
       // While H, E and R are all held, a grid of "<3" strings replaces the credits.
-      if (k.IsKeyDown(Keys.H))
+      if (Keyboard.GetState().IsKeyDown(Keys.H))
       {
-        KeyboardState k2 = Keyboard.GetState();
-        if (k2.IsKeyDown(Keys.E))
+        if (Keyboard.GetState().IsKeyDown(Keys.E))
         {
           if (Keyboard.GetState().IsKeyDown(Keys.R))
           {

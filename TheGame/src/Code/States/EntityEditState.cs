@@ -202,10 +202,9 @@ namespace TheGame.Code.States
                     }
                 }
 
-                KeyboardState ks = Keyboard.GetState();
                 // Delete is checked every frame with no latch, so deleteMe can be called on the
                 // same entity on several frames while the key is held.
-                if (ks.IsKeyDown(Keys.Delete) && m_selectedEntity != null)
+                if (Keyboard.GetState().IsKeyDown(Keys.Delete) && m_selectedEntity != null)
                 {
                     m_selectedEntity.deleteMe();
                 }
@@ -229,8 +228,7 @@ namespace TheGame.Code.States
             // switch between entities to spawn
             if (Mouse.GetState().ScrollWheelValue < m_oldScrollwheelValue)
             {
-                KeyboardState ks = Keyboard.GetState();
-                if (ks.IsKeyUp(Keys.LeftControl))
+                if (Keyboard.GetState().IsKeyUp(Keys.LeftControl))
                 {
                     m_entityToCreate++;
                     // Past SAFE_ZONE, the last entry, the choice wraps to PLAYER.
@@ -260,8 +258,7 @@ namespace TheGame.Code.States
 
             if (Mouse.GetState().ScrollWheelValue > m_oldScrollwheelValue)
             {
-                KeyboardState ks = Keyboard.GetState();
-                if (ks.IsKeyUp(Keys.LeftControl))
+                if (Keyboard.GetState().IsKeyUp(Keys.LeftControl))
                 {
                     m_entityToCreate--;
                     // Scrolling up from PLAYER stays at PLAYER; it does not wrap to the end.
@@ -480,9 +477,8 @@ namespace TheGame.Code.States
                         // Random.Next excludes its upper bound, so the cloud variant is 0, 1, 2 or
                         // 3.
                         Cloud cloud = GameEntityFactory.Instance.createCloud(pointerWorldPosition.X, pointerWorldPosition.Y, Helper.random.Next(0, 4));
-                        KeyboardState ks = Keyboard.GetState();
                         // LeftControl held while placing a cloud makes it stationary.
-                        if (ks.IsKeyDown(Keys.LeftControl))
+                        if (Keyboard.GetState().IsKeyDown(Keys.LeftControl))
                         {
                             cloud.Moving = false;
                         }
@@ -538,8 +534,7 @@ namespace TheGame.Code.States
             // Ctrl+Backspace removes every cloud in the world.
             if (keyboardState.IsKeyDown(Keys.Back))
             {
-                KeyboardState keyboardState2 = Keyboard.GetState();
-                if (keyboardState2.IsKeyDown(Keys.LeftControl))
+                if (Keyboard.GetState().IsKeyDown(Keys.LeftControl))
                 {
                     World.Instance.destroyAllOfType(typeof(Cloud));
                 }
@@ -549,8 +544,7 @@ namespace TheGame.Code.States
             // -4000 or 6000 is kept.
             if (keyboardState.IsKeyDown(Keys.C))
             {
-                KeyboardState keyboardState2 = Keyboard.GetState();
-                if (keyboardState2.IsKeyDown(Keys.LeftControl))
+                if (Keyboard.GetState().IsKeyDown(Keys.LeftControl))
                 {
 
                     List<GroundNode> nodes = World.Instance.getGroundNodes();

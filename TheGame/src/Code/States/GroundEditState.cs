@@ -61,8 +61,7 @@ namespace TheGame.Code.States
                 GroundNode nodeToSelect = World.Instance.getClosestGroundNode(positionInWorld.X, positionInWorld.Y, 20);
                 if (nodeToSelect != null)
                 {
-                    KeyboardState kbState = Keyboard.GetState();
-                    if (GroundPainter.Instance.SelectedGroundNode != null && kbState.IsKeyDown(Keys.LeftControl))
+                    if (GroundPainter.Instance.SelectedGroundNode != null && Keyboard.GetState().IsKeyDown(Keys.LeftControl))
                     {
                         GroundPainter.Instance.linkGroundNodes(nodeToSelect, lineType);
                         m_moveSelectedNode = true;
@@ -80,8 +79,7 @@ namespace TheGame.Code.States
             // of points about 64 apart. With nothing selected a node is added on every such frame.
             if (m_mouseButtonPressed)
             {
-                KeyboardState kbState = Keyboard.GetState();
-                if (kbState.IsKeyDown(Keys.LeftControl))
+                if (Keyboard.GetState().IsKeyDown(Keys.LeftControl))
                 {
                     bool shouldAdd = false;
                     if (GroundPainter.Instance.SelectedGroundNode != null)

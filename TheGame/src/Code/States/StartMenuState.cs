@@ -122,8 +122,7 @@ namespace TheGame.Code.States
 
       // Each frame nudges bloom exposure up or down with equal chance, by 1.5 per second of dt, so
       // the sky flickers.
-      int r = PerfectGameEngine.Helper.random.Next(0, 2);
-      if (r == 0)
+      if (PerfectGameEngine.Helper.random.Next(0, 2) == 0)
       {
         BloomPostprocess.BloomComponent.Instance.exposureUp(dt * 1.5f);
       }

@@ -82,8 +82,7 @@ namespace TheGame.Code.States
             Wind.Instance.update(dt);
             // A coin flip each frame raises or lowers exposure; down moves faster (2.5 against 1.5
             // per second), so the bloom drifts towards darker over time.
-            int num = Helper.random.Next(0, 2);
-            if (num == 0)
+            if (Helper.random.Next(0, 2) == 0)
             {
                 BloomPostprocess.BloomComponent.Instance.exposureUp(dt * 1.5f);
             }

@@ -127,10 +127,10 @@ namespace TheGame.Code.States
                 {
                     // The pointer is moved into the body's local space because TryGetIntersection
                     // tests a point in body coordinates.
-                    AdvanceMath.Vector2D test3 = body.Matrices.ToBody * new AdvanceMath.Vector2D(pointerWorldPosition.X, pointerWorldPosition.Y);
+                    AdvanceMath.Vector2D pointerInBody = body.Matrices.ToBody * new AdvanceMath.Vector2D(pointerWorldPosition.X, pointerWorldPosition.Y);
                     IntersectionInfo info;
                     if (body.IsCollidable && body.Shape.CanGetIntersection &&
-                        body.Shape.TryGetIntersection(test3, out info) && body.Tag is Entity)
+                        body.Shape.TryGetIntersection(pointerInBody, out info) && body.Tag is Entity)
                     {
                         m_selectedEntity = body.Tag as Entity;
                     }

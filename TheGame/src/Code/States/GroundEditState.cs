@@ -133,20 +133,20 @@ namespace TheGame.Code.States
             // selected node.
             if (keyboardState.IsKeyDown(Keys.E))
             {
-                GroundNode sGroundNode = GroundPainter.Instance.SelectedGroundNode;
-                if (sGroundNode != null)
+                GroundNode selectedGroundNode = GroundPainter.Instance.SelectedGroundNode;
+                if (selectedGroundNode != null)
                 {
-                    Earthquake earthquakeEffect = new Earthquake(sGroundNode, 5);
-                    sGroundNode.addGroundEffect(earthquakeEffect);
+                    Earthquake earthquakeEffect = new Earthquake(selectedGroundNode, 5);
+                    selectedGroundNode.addGroundEffect(earthquakeEffect);
                 }
             }
             if (keyboardState.IsKeyDown(Keys.T))
             {
-                GroundNode sGroundNode = GroundPainter.Instance.SelectedGroundNode;
-                if (sGroundNode != null)
+                GroundNode selectedGroundNode = GroundPainter.Instance.SelectedGroundNode;
+                if (selectedGroundNode != null)
                 {
-                    RisingGround risingGroundEffect = new RisingGround(sGroundNode, 20, 5, 0);
-                    sGroundNode.addGroundEffect(risingGroundEffect);
+                    RisingGround risingGroundEffect = new RisingGround(selectedGroundNode, 20, 5, 0);
+                    selectedGroundNode.addGroundEffect(risingGroundEffect);
                 }
             }
             // All four save keys share one latch, so holding F5 and then pressing F6 saves nothing
@@ -232,13 +232,13 @@ namespace TheGame.Code.States
                 {
                     for( int i = 0; i < 10; i++ ) 
                     {
-                        float xPos2 = GroundPainter.Instance.SelectedGroundNode.X;
-                        float yPos2 = GroundPainter.Instance.SelectedGroundNode.Y;
-                        int random = Helper.random.Next(10,30);
-                        int random2 = Helper.random.Next(-20,20);
-                        xPos2 += random;
-                        yPos2 += random2;
-                        GroundPainter.Instance.createGroundNode(xPos2, yPos2, GroundLine.LineType.NORMAL);
+                        float nodeX = GroundPainter.Instance.SelectedGroundNode.X;
+                        float nodeY = GroundPainter.Instance.SelectedGroundNode.Y;
+                        int offsetX = Helper.random.Next(10,30);
+                        int offsetY = Helper.random.Next(-20,20);
+                        nodeX += offsetX;
+                        nodeY += offsetY;
+                        GroundPainter.Instance.createGroundNode(nodeX, nodeY, GroundLine.LineType.NORMAL);
                     }
                 }
                 m_lPressed = true;

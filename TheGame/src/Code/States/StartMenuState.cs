@@ -223,7 +223,7 @@ namespace TheGame.Code.States
           (m_menuSelection == MenuSelection.CREDITS && i == 2) ||
           (m_menuSelection == MenuSelection.QUIT && i == 3))
         {
-          wiggle = (float)System.Math.Sin((double)m_wiggleTimer) * 4;
+          wiggle = (float)System.Math.Sin(m_wiggleTimer) * 4;
           isSelected = true;
         }
         if (i == 0) buttonTexture = m_newGameButton;

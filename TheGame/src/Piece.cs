@@ -72,10 +72,10 @@ namespace TheGame
                         continue;
                     }
 
-                    Piece p = eArgs.Other.Tag as Piece;
+                    Piece otherPiece = eArgs.Other.Tag as Piece;
                     // A piece only sticks when it touches a piece already on the tower, so a tower
                     // needs at least one piece marked onTower to start.
-                    if (p != null && p.OnTower && !m_onTower)
+                    if (otherPiece != null && otherPiece.OnTower && !m_onTower)
                     {
                         if (!m_onTower)
                         {

@@ -75,8 +75,8 @@ namespace TheGame
                     throw new Exception("Error in Settings.xml! No <useVSync> tag.");
                 }
 
-                int w = Convert.ToInt32(widthXmlNodeList[0].InnerText);
-                int h = Convert.ToInt32(heightXmlNodeList[0].InnerText);
+                int width = Convert.ToInt32(widthXmlNodeList[0].InnerText);
+                int height = Convert.ToInt32(heightXmlNodeList[0].InnerText);
                 bool fullscreen = Convert.ToBoolean(fullscreenXmlNodeList[0].InnerText);
                 World.Instance.MusicIsOn = Convert.ToBoolean(musicXmlNodeList[0].InnerText);
                 World.Instance.m_fullGame = true;
@@ -118,7 +118,7 @@ namespace TheGame
                     return;
                 }
 
-                manifesto = new ManifestoGame( w, h, fullscreen, postFX, useVSync );
+                manifesto = new ManifestoGame( width, height, fullscreen, postFX, useVSync );
                 manifesto.Run();
 
                 XmlTextWriter xmlTextWriter = new XmlTextWriter("Content/Settings.xml", Encoding.Default);

@@ -39,10 +39,10 @@ namespace TheGame
         public override void enter()
         {
             m_timer = 3;
-            Player p = m_owner as Player;
+            Player player = m_owner as Player;
             // Collision is off during the wait so the player's body does not interact with
             // anything.
-            p.TheBody.IsCollidable = false;
+            player.TheBody.IsCollidable = false;
 
             // The camera goes to the tower at once, while the body is only moved there when the
             // timer runs out.
@@ -58,10 +58,10 @@ namespace TheGame
             // switches to the Plopp movement.
             if (m_timer <= 0)
             {
-                Player p = m_owner as Player;
-                p.TheBody.IsCollidable = true;
-                p.TheBody.State.Position.Linear.X = Tower.Instance.getTopPoint().X;
-                p.TheBody.State.Position.Linear.Y = Tower.Instance.getTopPoint().Y;
+                Player player = m_owner as Player;
+                player.TheBody.IsCollidable = true;
+                player.TheBody.State.Position.Linear.X = Tower.Instance.getTopPoint().X;
+                player.TheBody.State.Position.Linear.Y = Tower.Instance.getTopPoint().Y;
                 ChangeToThisMovement = "TheGame.Plopp";
             }
         }

@@ -139,8 +139,8 @@ namespace TheGame
                 string name = XmlHelpReader.readString(xmlNodeListCopy);
 
                 // Create nodes and add them to the world
-                GroundNode g1 = GroundFactory.Instance.createGroundNode(x, y);
-                g1.Name = name;
+                GroundNode groundNode = GroundFactory.Instance.createGroundNode(x, y);
+                groundNode.Name = name;
             }
 
             // Iterate the lines
@@ -152,15 +152,15 @@ namespace TheGame
                 XmlHelpReader.reset();
                 string startName = XmlHelpReader.readString(xmlNodeListCopy);
                 string endName = XmlHelpReader.readString(xmlNodeListCopy);
-                string gLnName = XmlHelpReader.readString(xmlNodeListCopy);
+                string lineName = XmlHelpReader.readString(xmlNodeListCopy);
                 // Stored as an int, so reordering the LineType enum changes how old files load.
                 GroundLine.LineType lineType = (GroundLine.LineType)XmlHelpReader.readInt(xmlNodeListCopy);
 
                 // Create lines and add them to the world
-                GroundNode g1 = World.Instance.getGroundNode(startName);
-                GroundNode g2 = World.Instance.getGroundNode(endName);
-                GroundLine gLn = GroundFactory.Instance.createGroundLine(g1, g2, lineType);
-                gLn.Name = gLnName;
+                GroundNode startNode = World.Instance.getGroundNode(startName);
+                GroundNode endNode = World.Instance.getGroundNode(endName);
+                GroundLine groundLine = GroundFactory.Instance.createGroundLine(startNode, endNode, lineType);
+                groundLine.Name = lineName;
             }
 
 
@@ -175,8 +175,8 @@ namespace TheGame
                 xmLNodeList = node.ChildNodes;
                 XmlHelpReader.reset();
                 // Entities are built at 0,0 and then moved and configured by their own load.
-                Player p = GameEntityFactory.Instance.createPlayer(0, 0);
-                p.load(xmLNodeList);
+                Player player = GameEntityFactory.Instance.createPlayer(0, 0);
+                player.load(xmLNodeList);
             }
 
             xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.Filur");
@@ -248,10 +248,10 @@ namespace TheGame
                 // reader position then continues into load. This only works if the object writes
                 // its type first.
                 MoveableObject.ObjectType objType = (MoveableObject.ObjectType)XmlHelpReader.readInt(xmLNodeList);
-                MoveableObject mo = GameEntityFactory.Instance.createMoveableObject(0, 0, objType);
-                if (mo != null)
+                MoveableObject moveableObject = GameEntityFactory.Instance.createMoveableObject(0, 0, objType);
+                if (moveableObject != null)
                 {
-                    mo.load(xmLNodeList);
+                    moveableObject.load(xmLNodeList);
                 }
             }
 
@@ -270,8 +270,8 @@ namespace TheGame
                 xmLNodeList = node.ChildNodes;
                 XmlHelpReader.reset();
                 Seed.SeedType type = (Seed.SeedType)XmlHelpReader.readInt(xmLNodeList);
-                Seed s = GameEntityFactory.Instance.createSeed(0, 0, type);
-                s.load(xmLNodeList);
+                Seed seed = GameEntityFactory.Instance.createSeed(0, 0, type);
+                seed.load(xmLNodeList);
             }
 
             xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.Fruit");
@@ -280,10 +280,10 @@ namespace TheGame
                 xmLNodeList = node.ChildNodes;
                 XmlHelpReader.reset();
                 Fruit.FruitType type = (Fruit.FruitType)XmlHelpReader.readInt(xmLNodeList);
-                Fruit s = GameEntityFactory.Instance.createFruit(0, 0, type);
-                if (s != null)
+                Fruit fruit = GameEntityFactory.Instance.createFruit(0, 0, type);
+                if (fruit != null)
                 {
-                    s.load(xmLNodeList);
+                    fruit.load(xmLNodeList);
                 }
             }
 
@@ -293,8 +293,8 @@ namespace TheGame
                 xmLNodeList = node.ChildNodes;
                 XmlHelpReader.reset();
                 int type = XmlHelpReader.readInt(xmLNodeList);
-                Cloud m = GameEntityFactory.Instance.createCloud(0, 0, type);
-                m.load(xmLNodeList);
+                Cloud cloud = GameEntityFactory.Instance.createCloud(0, 0, type);
+                cloud.load(xmLNodeList);
             }
 
             xmlNodeList = xmlDocument.GetElementsByTagName("PerfectGameEngine.HelpSign");
@@ -302,9 +302,9 @@ namespace TheGame
             {
                 xmLNodeList = node.ChildNodes;
                 XmlHelpReader.reset();
-                string text = XmlHelpReader.readString(xmLNodeList);
-                HelpSign s = GameEntityFactory.Instance.createHelpSign(0, 0, text);
-                s.load(xmLNodeList);
+                string helpImageName = XmlHelpReader.readString(xmLNodeList);
+                HelpSign helpSign = GameEntityFactory.Instance.createHelpSign(0, 0, helpImageName);
+                helpSign.load(xmLNodeList);
             }
 
             xmlNodeList = xmlDocument.GetElementsByTagName("PerfectGameEngine.GroundSafeZone");
@@ -312,8 +312,8 @@ namespace TheGame
             {
                 xmLNodeList = node.ChildNodes;
                 XmlHelpReader.reset();
-                GroundSafeZone s = GameEntityFactory.Instance.createGroundSafeZone(0, 0);
-                s.load(xmLNodeList);
+                GroundSafeZone safeZone = GameEntityFactory.Instance.createGroundSafeZone(0, 0);
+                safeZone.load(xmLNodeList);
             }
 
             xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.Flower");
@@ -340,10 +340,10 @@ namespace TheGame
                 var grassType = (Grass.GrassType)XmlHelpReader.readInt(xmLNodeList);
                 GroundLine gl = World.Instance.getGroundLine(XmlHelpReader.readString(xmLNodeList));
                 float position = XmlHelpReader.readFloat(xmLNodeList);
-                Grass grass2 = GameEntityFactory.Instance.createGrass(gl, position, grassType);
-                if (grass2 != null)
+                Grass grass = GameEntityFactory.Instance.createGrass(gl, position, grassType);
+                if (grass != null)
                 {
-                    grass2.load(xmLNodeList);
+                    grass.load(xmLNodeList);
                 }
             }
 
@@ -352,8 +352,8 @@ namespace TheGame
             {
                 xmLNodeList = node.ChildNodes;
                 XmlHelpReader.reset();
-                var obj = GameEntityFactory.Instance.createWaterTap(0, 0);
-                obj.load(xmLNodeList);
+                var waterTap = GameEntityFactory.Instance.createWaterTap(0, 0);
+                waterTap.load(xmLNodeList);
             }
 
             // Runs one zero-length world update after the earlier entities and before trees are
@@ -384,8 +384,8 @@ namespace TheGame
                 xmLNodeList = node.ChildNodes;
                 XmlHelpReader.reset();
                 var type = XmlHelpReader.readInt(xmLNodeList);
-                var v = GameEntityFactory.Instance.createPiece(0, 0, (GameEntityFactory.PieceType)type);
-                v.load(xmLNodeList);
+                var piece = GameEntityFactory.Instance.createPiece(0, 0, (GameEntityFactory.PieceType)type);
+                piece.load(xmLNodeList);
             }
             
             xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.Tower");
@@ -393,8 +393,8 @@ namespace TheGame
             {
                 xmLNodeList = node.ChildNodes;
                 XmlHelpReader.reset();
-                var v = GameEntityFactory.Instance.createTower(0, 0);
-                v.load(xmLNodeList);
+                var tower = GameEntityFactory.Instance.createTower(0, 0);
+                tower.load(xmLNodeList);
             }
 
             xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.Door");
@@ -402,8 +402,8 @@ namespace TheGame
             {
                 xmLNodeList = node.ChildNodes;
                 XmlHelpReader.reset();
-                var v = GameEntityFactory.Instance.createDoor(0, 0);
-                v.load(xmLNodeList);
+                var door = GameEntityFactory.Instance.createDoor(0, 0);
+                door.load(xmLNodeList);
             }
 
             xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.FinalDoor");
@@ -411,8 +411,8 @@ namespace TheGame
             {
                 xmLNodeList = node.ChildNodes;
                 XmlHelpReader.reset();
-                var v = GameEntityFactory.Instance.createFinalDoor(0, 0);
-                v.load(xmLNodeList);
+                var finalDoor = GameEntityFactory.Instance.createFinalDoor(0, 0);
+                finalDoor.load(xmLNodeList);
             }
 
             xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.Moon");
@@ -420,8 +420,8 @@ namespace TheGame
             {
                 xmLNodeList = node.ChildNodes;
                 XmlHelpReader.reset();
-                var v = GameEntityFactory.Instance.createMoon(0, 0);
-                v.load(xmLNodeList);
+                var moon = GameEntityFactory.Instance.createMoon(0, 0);
+                moon.load(xmLNodeList);
             }
 
             xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.MoonSign");
@@ -429,8 +429,8 @@ namespace TheGame
             {
                 xmLNodeList = node.ChildNodes;
                 XmlHelpReader.reset();
-                var v = GameEntityFactory.Instance.createMoonSign(0, 0);
-                v.load(xmLNodeList);
+                var moonSign = GameEntityFactory.Instance.createMoonSign(0, 0);
+                moonSign.load(xmLNodeList);
             }
 
             xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.CreatureSpawner");
@@ -439,8 +439,8 @@ namespace TheGame
                 xmLNodeList = node.ChildNodes;
                 XmlHelpReader.reset();
                 var type = (CreatureSpawner.CreatureType)XmlHelpReader.readInt(xmLNodeList);
-                var v = GameEntityFactory.Instance.createCreatureSpawner(0, 0, type);
-                v.load(xmLNodeList);
+                var spawner = GameEntityFactory.Instance.createCreatureSpawner(0, 0, type);
+                spawner.load(xmLNodeList);
             }
 
             // Save writes exactly one Sea element. Should several appear, the last one read sets

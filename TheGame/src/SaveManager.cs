@@ -119,24 +119,24 @@ namespace TheGame
             World.Instance.CenterOfTheWorld = new Vector2(100, 10000);
             World.Instance.Paused = true;
             XmlNodeList xmlNodeList;
-            XmlNodeList xmlNodeListCopy;
+            XmlNodeList groundChildNodes;
             XmlNodeList nodesList;
             XmlNodeList linesList;
 
             // Nodes must be created before lines, because each line looks up its two end nodes by
             // the names restored here.
             nodesList = xmlDocument.GetElementsByTagName("GroundNode");
-            foreach (XmlNode nodes in nodesList)
+            foreach (XmlNode nodeElement in nodesList)
             {
                 // Get data for the nodes
-                xmlNodeListCopy = nodes.ChildNodes;
+                groundChildNodes = nodeElement.ChildNodes;
                 // Every element below resets the reader before its first read, which suggests the
                 // reader keeps a running position. The reads then have to follow the exact order
                 // the matching save wrote.
                 XmlHelpReader.reset(); // Important!!!
-                float x = XmlHelpReader.readFloat(xmlNodeListCopy);
-                float y = XmlHelpReader.readFloat(xmlNodeListCopy);
-                string name = XmlHelpReader.readString(xmlNodeListCopy);
+                float x = XmlHelpReader.readFloat(groundChildNodes);
+                float y = XmlHelpReader.readFloat(groundChildNodes);
+                string name = XmlHelpReader.readString(groundChildNodes);
 
                 // Create nodes and add them to the world
                 GroundNode groundNode = GroundFactory.Instance.createGroundNode(x, y);
@@ -145,16 +145,16 @@ namespace TheGame
 
             // Iterate the lines
             linesList = xmlDocument.GetElementsByTagName("GroundLine");
-            foreach (XmlNode lines in linesList)
+            foreach (XmlNode lineElement in linesList)
             {
                 // Get data for the lines
-                xmlNodeListCopy = lines.ChildNodes;
+                groundChildNodes = lineElement.ChildNodes;
                 XmlHelpReader.reset();
-                string startName = XmlHelpReader.readString(xmlNodeListCopy);
-                string endName = XmlHelpReader.readString(xmlNodeListCopy);
-                string lineName = XmlHelpReader.readString(xmlNodeListCopy);
+                string startName = XmlHelpReader.readString(groundChildNodes);
+                string endName = XmlHelpReader.readString(groundChildNodes);
+                string lineName = XmlHelpReader.readString(groundChildNodes);
                 // Stored as an int, so reordering the LineType enum changes how old files load.
-                GroundLine.LineType lineType = (GroundLine.LineType)XmlHelpReader.readInt(xmlNodeListCopy);
+                GroundLine.LineType lineType = (GroundLine.LineType)XmlHelpReader.readInt(groundChildNodes);
 
                 // Create lines and add them to the world
                 GroundNode startNode = World.Instance.getGroundNode(startName);
@@ -166,194 +166,194 @@ namespace TheGame
 
 
 
-            XmlNodeList xmLNodeList;
+            XmlNodeList childNodes;
 
 
             xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.Player");
             foreach (XmlNode node in xmlNodeList)
             {
-                xmLNodeList = node.ChildNodes;
+                childNodes = node.ChildNodes;
                 XmlHelpReader.reset();
                 // Entities are built at 0,0 and then moved and configured by their own load.
                 Player player = GameEntityFactory.Instance.createPlayer(0, 0);
-                player.load(xmLNodeList);
+                player.load(childNodes);
             }
 
             xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.Filur");
             foreach (XmlNode node in xmlNodeList)
             {
-                xmLNodeList = node.ChildNodes;
+                childNodes = node.ChildNodes;
                 XmlHelpReader.reset();
                 Filur filur = GameEntityFactory.Instance.createFilur(0, 0);
                 if (filur != null)
                 {
-                    filur.load(xmLNodeList);
+                    filur.load(childNodes);
                 }
             }
 
             xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.Elk");
             foreach (XmlNode node in xmlNodeList)
             {
-                xmLNodeList = node.ChildNodes;
+                childNodes = node.ChildNodes;
                 XmlHelpReader.reset();
                 Elk elk = GameEntityFactory.Instance.createElk(0, 0);
                 if (elk != null)
                 {
-                    elk.load(xmLNodeList);
+                    elk.load(childNodes);
                 }
             }
 
             xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.Snail");
             foreach (XmlNode node in xmlNodeList)
             {
-                xmLNodeList = node.ChildNodes;
+                childNodes = node.ChildNodes;
                 XmlHelpReader.reset();
                 Snail snail = GameEntityFactory.Instance.createSnail(0, 0);
                 if (snail != null)
                 {
-                    snail.load(xmLNodeList);
+                    snail.load(childNodes);
                 }
             }
 
             xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.Bird");
             foreach (XmlNode node in xmlNodeList)
             {
-                xmLNodeList = node.ChildNodes;
+                childNodes = node.ChildNodes;
                 XmlHelpReader.reset();
                 Bird bird = GameEntityFactory.Instance.createBird(0, 0);
                 if (bird != null)
                 {
-                    bird.load(xmLNodeList);
+                    bird.load(childNodes);
                 }
             }
 
             xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.Devo");
             foreach (XmlNode node in xmlNodeList)
             {
-                xmLNodeList = node.ChildNodes;
+                childNodes = node.ChildNodes;
                 XmlHelpReader.reset();
                 Devo devo = GameEntityFactory.Instance.createDevo(0, 0);
                 if (devo != null)
                 {
-                    devo.load(xmLNodeList);
+                    devo.load(childNodes);
                 }
             }
 
             xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.MoveableObject");
             foreach (XmlNode node in xmlNodeList)
             {
-                xmLNodeList = node.ChildNodes;
+                childNodes = node.ChildNodes;
                 XmlHelpReader.reset();
                 // The type is read before construction because the factory needs it, and the same
                 // reader position then continues into load. This only works if the object writes
                 // its type first.
-                MoveableObject.ObjectType objType = (MoveableObject.ObjectType)XmlHelpReader.readInt(xmLNodeList);
+                MoveableObject.ObjectType objType = (MoveableObject.ObjectType)XmlHelpReader.readInt(childNodes);
                 MoveableObject moveableObject = GameEntityFactory.Instance.createMoveableObject(0, 0, objType);
                 if (moveableObject != null)
                 {
-                    moveableObject.load(xmLNodeList);
+                    moveableObject.load(childNodes);
                 }
             }
 
             xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.Boat");
             foreach (XmlNode node in xmlNodeList)
             {
-                xmLNodeList = node.ChildNodes;
+                childNodes = node.ChildNodes;
                 XmlHelpReader.reset();
                 Boat boat = GameEntityFactory.Instance.createBoat(0, 0);
-                boat.load(xmLNodeList);
+                boat.load(childNodes);
             }
 
             xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.Seed");
             foreach (XmlNode node in xmlNodeList)
             {
-                xmLNodeList = node.ChildNodes;
+                childNodes = node.ChildNodes;
                 XmlHelpReader.reset();
-                Seed.SeedType type = (Seed.SeedType)XmlHelpReader.readInt(xmLNodeList);
+                Seed.SeedType type = (Seed.SeedType)XmlHelpReader.readInt(childNodes);
                 Seed seed = GameEntityFactory.Instance.createSeed(0, 0, type);
-                seed.load(xmLNodeList);
+                seed.load(childNodes);
             }
 
             xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.Fruit");
             foreach (XmlNode node in xmlNodeList)
             {
-                xmLNodeList = node.ChildNodes;
+                childNodes = node.ChildNodes;
                 XmlHelpReader.reset();
-                Fruit.FruitType type = (Fruit.FruitType)XmlHelpReader.readInt(xmLNodeList);
+                Fruit.FruitType type = (Fruit.FruitType)XmlHelpReader.readInt(childNodes);
                 Fruit fruit = GameEntityFactory.Instance.createFruit(0, 0, type);
                 if (fruit != null)
                 {
-                    fruit.load(xmLNodeList);
+                    fruit.load(childNodes);
                 }
             }
 
             xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.Cloud");
             foreach (XmlNode node in xmlNodeList)
             {
-                xmLNodeList = node.ChildNodes;
+                childNodes = node.ChildNodes;
                 XmlHelpReader.reset();
-                int type = XmlHelpReader.readInt(xmLNodeList);
+                int type = XmlHelpReader.readInt(childNodes);
                 Cloud cloud = GameEntityFactory.Instance.createCloud(0, 0, type);
-                cloud.load(xmLNodeList);
+                cloud.load(childNodes);
             }
 
             xmlNodeList = xmlDocument.GetElementsByTagName("PerfectGameEngine.HelpSign");
             foreach (XmlNode node in xmlNodeList)
             {
-                xmLNodeList = node.ChildNodes;
+                childNodes = node.ChildNodes;
                 XmlHelpReader.reset();
-                string helpImageName = XmlHelpReader.readString(xmLNodeList);
+                string helpImageName = XmlHelpReader.readString(childNodes);
                 HelpSign helpSign = GameEntityFactory.Instance.createHelpSign(0, 0, helpImageName);
-                helpSign.load(xmLNodeList);
+                helpSign.load(childNodes);
             }
 
             xmlNodeList = xmlDocument.GetElementsByTagName("PerfectGameEngine.GroundSafeZone");
             foreach (XmlNode node in xmlNodeList)
             {
-                xmLNodeList = node.ChildNodes;
+                childNodes = node.ChildNodes;
                 XmlHelpReader.reset();
                 GroundSafeZone safeZone = GameEntityFactory.Instance.createGroundSafeZone(0, 0);
-                safeZone.load(xmLNodeList);
+                safeZone.load(childNodes);
             }
 
             xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.Flower");
             foreach (XmlNode node in xmlNodeList)
             {
-                xmLNodeList = node.ChildNodes;
+                childNodes = node.ChildNodes;
                 XmlHelpReader.reset();
                 // A flower is placed on a ground line found by name, so ground lines must already
                 // exist at this point.
-                GroundLine gl = World.Instance.getGroundLine(XmlHelpReader.readString(xmLNodeList));
-                float position = XmlHelpReader.readFloat(xmLNodeList);
+                GroundLine gl = World.Instance.getGroundLine(XmlHelpReader.readString(childNodes));
+                float position = XmlHelpReader.readFloat(childNodes);
                 Plant plant = GameEntityFactory.Instance.createSimpleFlower(gl, position);
                 if (plant != null)
                 {
-                    plant.load(xmLNodeList);
+                    plant.load(childNodes);
                 }
             }
 
             xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.Grass");
             foreach (XmlNode node in xmlNodeList)
             {
-                xmLNodeList = node.ChildNodes;
+                childNodes = node.ChildNodes;
                 XmlHelpReader.reset();
-                var grassType = (Grass.GrassType)XmlHelpReader.readInt(xmLNodeList);
-                GroundLine gl = World.Instance.getGroundLine(XmlHelpReader.readString(xmLNodeList));
-                float position = XmlHelpReader.readFloat(xmLNodeList);
+                var grassType = (Grass.GrassType)XmlHelpReader.readInt(childNodes);
+                GroundLine gl = World.Instance.getGroundLine(XmlHelpReader.readString(childNodes));
+                float position = XmlHelpReader.readFloat(childNodes);
                 Grass grass = GameEntityFactory.Instance.createGrass(gl, position, grassType);
                 if (grass != null)
                 {
-                    grass.load(xmLNodeList);
+                    grass.load(childNodes);
                 }
             }
 
             xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.WaterTap");
             foreach (XmlNode node in xmlNodeList)
             {
-                xmLNodeList = node.ChildNodes;
+                childNodes = node.ChildNodes;
                 XmlHelpReader.reset();
                 var waterTap = GameEntityFactory.Instance.createWaterTap(0, 0);
-                waterTap.load(xmLNodeList);
+                waterTap.load(childNodes);
             }
 
             // Runs one zero-length world update after the earlier entities and before trees are
@@ -363,16 +363,16 @@ namespace TheGame
             xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.Tree");
             foreach (XmlNode node in xmlNodeList)
             {
-                xmLNodeList = node.ChildNodes;
+                childNodes = node.ChildNodes;
                 XmlHelpReader.reset();
                 // The tree kind is stored and read as a fruit type.
-                var treeType = (Fruit.FruitType)XmlHelpReader.readInt(xmLNodeList);
-                GroundLine gl = World.Instance.getGroundLine(XmlHelpReader.readString(xmLNodeList));
-                float position = XmlHelpReader.readFloat(xmLNodeList);
+                var treeType = (Fruit.FruitType)XmlHelpReader.readInt(childNodes);
+                GroundLine gl = World.Instance.getGroundLine(XmlHelpReader.readString(childNodes));
+                float position = XmlHelpReader.readFloat(childNodes);
                 Tree tree = GameEntityFactory.Instance.createTree(gl, position, treeType);
                 if (tree != null)
                 {
-                    tree.load(xmLNodeList);
+                    tree.load(childNodes);
                 }
             }
 
@@ -381,66 +381,66 @@ namespace TheGame
             xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.Piece");
             foreach (XmlNode node in xmlNodeList)
             {
-                xmLNodeList = node.ChildNodes;
+                childNodes = node.ChildNodes;
                 XmlHelpReader.reset();
-                var type = XmlHelpReader.readInt(xmLNodeList);
+                var type = XmlHelpReader.readInt(childNodes);
                 var piece = GameEntityFactory.Instance.createPiece(0, 0, (GameEntityFactory.PieceType)type);
-                piece.load(xmLNodeList);
+                piece.load(childNodes);
             }
             
             xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.Tower");
             foreach (XmlNode node in xmlNodeList)
             {
-                xmLNodeList = node.ChildNodes;
+                childNodes = node.ChildNodes;
                 XmlHelpReader.reset();
                 var tower = GameEntityFactory.Instance.createTower(0, 0);
-                tower.load(xmLNodeList);
+                tower.load(childNodes);
             }
 
             xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.Door");
             foreach (XmlNode node in xmlNodeList)
             {
-                xmLNodeList = node.ChildNodes;
+                childNodes = node.ChildNodes;
                 XmlHelpReader.reset();
                 var door = GameEntityFactory.Instance.createDoor(0, 0);
-                door.load(xmLNodeList);
+                door.load(childNodes);
             }
 
             xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.FinalDoor");
             foreach (XmlNode node in xmlNodeList)
             {
-                xmLNodeList = node.ChildNodes;
+                childNodes = node.ChildNodes;
                 XmlHelpReader.reset();
                 var finalDoor = GameEntityFactory.Instance.createFinalDoor(0, 0);
-                finalDoor.load(xmLNodeList);
+                finalDoor.load(childNodes);
             }
 
             xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.Moon");
             foreach (XmlNode node in xmlNodeList)
             {
-                xmLNodeList = node.ChildNodes;
+                childNodes = node.ChildNodes;
                 XmlHelpReader.reset();
                 var moon = GameEntityFactory.Instance.createMoon(0, 0);
-                moon.load(xmLNodeList);
+                moon.load(childNodes);
             }
 
             xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.MoonSign");
             foreach (XmlNode node in xmlNodeList)
             {
-                xmLNodeList = node.ChildNodes;
+                childNodes = node.ChildNodes;
                 XmlHelpReader.reset();
                 var moonSign = GameEntityFactory.Instance.createMoonSign(0, 0);
-                moonSign.load(xmLNodeList);
+                moonSign.load(childNodes);
             }
 
             xmlNodeList = xmlDocument.GetElementsByTagName("TheGame.CreatureSpawner");
             foreach (XmlNode node in xmlNodeList)
             {
-                xmLNodeList = node.ChildNodes;
+                childNodes = node.ChildNodes;
                 XmlHelpReader.reset();
-                var type = (CreatureSpawner.CreatureType)XmlHelpReader.readInt(xmLNodeList);
+                var type = (CreatureSpawner.CreatureType)XmlHelpReader.readInt(childNodes);
                 var spawner = GameEntityFactory.Instance.createCreatureSpawner(0, 0, type);
-                spawner.load(xmLNodeList);
+                spawner.load(childNodes);
             }
 
             // Save writes exactly one Sea element. Should several appear, the last one read sets
@@ -448,9 +448,9 @@ namespace TheGame
             xmlNodeList = xmlDocument.GetElementsByTagName("Sea");
             foreach (XmlNode node in xmlNodeList)
             {
-                xmLNodeList = node.ChildNodes;
+                childNodes = node.ChildNodes;
                 XmlHelpReader.reset();
-                Sea.Instance.Level = XmlHelpReader.readFloat(xmLNodeList);
+                Sea.Instance.Level = XmlHelpReader.readFloat(childNodes);
             }
 
             // postLoad runs only after every entity exists, so a hook can refer to entities that

@@ -34,60 +34,60 @@ namespace TheGame
             // and lines by name when the file is loaded.
             World.Instance.generateUniqueNames();
 
-            XmlTextWriter x = new XmlTextWriter(filename, null);
+            XmlTextWriter writer = new XmlTextWriter(filename, null);
             try
             {
-                x.WriteStartDocument();
-                x.Formatting = Formatting.Indented;
+                writer.WriteStartDocument();
+                writer.Formatting = Formatting.Indented;
                 // Ground, entity and sea sections all sit under one root element, and load finds them
                 // by tag name anywhere in the document.
-                x.WriteStartElement("root");
+                writer.WriteStartElement("root");
 
                 // save ground nodes and lines
-                x.WriteStartElement("GroundNodes");
-                x.WriteComment("dummy"); // Need to have a comment otherwise the element will skip another tag when saving for some reason!
+                writer.WriteStartElement("GroundNodes");
+                writer.WriteComment("dummy"); // Need to have a comment otherwise the element will skip another tag when saving for some reason!
                 List<GroundNode> gns = World.Instance.getGroundNodes();
                 foreach (GroundNode gn in gns)
                 {
-                    gn.save(x);
+                    gn.save(writer);
                 }
-                x.WriteEndElement();
-                x.WriteStartElement("GroundLines");
-                x.WriteComment("dummy");
+                writer.WriteEndElement();
+                writer.WriteStartElement("GroundLines");
+                writer.WriteComment("dummy");
                 List<GroundLine> gls = World.Instance.getGroundLines();
                 foreach (GroundLine gl in gls)
                 {
-                    gl.save(x);
+                    gl.save(writer);
                 }
-                x.WriteEndElement();
+                writer.WriteEndElement();
 
                 // save ents
-                x.WriteStartElement("Entities");
-                x.WriteComment("dummy");
+                writer.WriteStartElement("Entities");
+                writer.WriteComment("dummy");
                 List<Entity> ents = World.Instance.getAllEnts();
                 foreach (Entity e in ents)
                 {
                     // The element name is the runtime type name, such as "TheGame.Piece", and load
                     // looks entities up by exactly that string. Renaming or moving a class to another
                     // namespace orphans its saved data.
-                    x.WriteStartElement(e.GetType().ToString());
-                    e.save(x);
-                    x.WriteEndElement();
+                    writer.WriteStartElement(e.GetType().ToString());
+                    e.save(writer);
+                    writer.WriteEndElement();
                 }
-                x.WriteEndElement();
+                writer.WriteEndElement();
 
                 // Save other stuff
-                x.WriteStartElement("Sea");
+                writer.WriteStartElement("Sea");
                 // Stored inside "Sea", which load reads back as the first float of that element.
-                XmlHelpWriter.write<float>(x, "WaterLevel", Sea.Instance.Level);
-                x.WriteEndElement();
+                XmlHelpWriter.write<float>(writer, "WaterLevel", Sea.Instance.Level);
+                writer.WriteEndElement();
 
-                x.WriteFullEndElement();
+                writer.WriteFullEndElement();
             }
             finally
             {
                 // Closed and unpaused even when a write throws.
-                x.Close();
+                writer.Close();
                 World.Instance.Paused = false;
             }
         }

@@ -17,7 +17,7 @@ namespace TheGame.Code.States
         protected Cue m_bgSound;
         protected SoundBank m_soundBank;
         protected SpriteBatch m_spriteBatch;
-        protected Texture2D m_texture;
+        protected Texture2D m_theEnd;
         protected Texture2D m_butIsThereAWay;
         protected Texture2D m_secretMessage;
         private float m_quitTimer;
@@ -71,7 +71,7 @@ namespace TheGame.Code.States
             this.m_spriteBatch = spriteBatch;
             this.m_contentManager = contentManager;
             this.m_soundBank = soundBank;
-            this.m_texture = this.m_contentManager.Load<Texture2D>("TheEnd");
+            this.m_theEnd = this.m_contentManager.Load<Texture2D>("TheEnd");
             this.m_butIsThereAWay = this.m_contentManager.Load<Texture2D>("ButIsThereAWay");
             this.m_secretMessage = this.m_contentManager.Load<Texture2D>("SecretMessage");
         }
@@ -119,14 +119,14 @@ namespace TheGame.Code.States
             {
                 // Death layout centres the title and puts the second image 20 pixels in from the
                 // bottom-right corner.
-                this.m_spriteBatch.Draw(this.m_texture, new Rectangle((View.Instance.Width / 2) - (this.m_texture.Width / 2), (View.Instance.Height / 2) - (this.m_texture.Height / 2), this.m_texture.Width, this.m_texture.Height), Microsoft.Xna.Framework.Color.White);
+                this.m_spriteBatch.Draw(this.m_theEnd, new Rectangle((View.Instance.Width / 2) - (this.m_theEnd.Width / 2), (View.Instance.Height / 2) - (this.m_theEnd.Height / 2), this.m_theEnd.Width, this.m_theEnd.Height), Microsoft.Xna.Framework.Color.White);
                 this.m_spriteBatch.Draw(this.m_butIsThereAWay, new Rectangle((View.Instance.Width - this.m_butIsThereAWay.Width) - 20, (View.Instance.Height - this.m_butIsThereAWay.Height) - 20, this.m_butIsThereAWay.Width, this.m_butIsThereAWay.Height), Microsoft.Xna.Framework.Color.White);
             }
             else
             {
                 // Secret layout centres the title on the upper quarter line and puts the message
                 // at 30% of the screen height.
-                this.m_spriteBatch.Draw(this.m_texture, new Rectangle((View.Instance.Width / 2) - (this.m_texture.Width / 2), (View.Instance.Height / 4) - (this.m_texture.Height / 2), this.m_texture.Width, this.m_texture.Height), Microsoft.Xna.Framework.Color.White);
+                this.m_spriteBatch.Draw(this.m_theEnd, new Rectangle((View.Instance.Width / 2) - (this.m_theEnd.Width / 2), (View.Instance.Height / 4) - (this.m_theEnd.Height / 2), this.m_theEnd.Width, this.m_theEnd.Height), Microsoft.Xna.Framework.Color.White);
                 this.m_spriteBatch.Draw(this.m_secretMessage, new Rectangle(View.Instance.Width / 2 - (this.m_secretMessage.Width / 2), (int)(View.Instance.Height * 0.3f), this.m_secretMessage.Width, this.m_secretMessage.Height), Microsoft.Xna.Framework.Color.White);
             }
         }

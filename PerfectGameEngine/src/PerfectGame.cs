@@ -266,7 +266,7 @@ namespace PerfectGameEngine
                 View.Instance.update(1.0f / m_targetFps);
 
                 // Smart stuff, pay attention for a while.
-                m_state.update(1.0f / (float)m_targetFps);
+                m_state.update(1.0f / m_targetFps);
 
                 // Is a state change required?
                 if (m_state.ChangeToThisState != "")
@@ -465,7 +465,7 @@ namespace PerfectGameEngine
 
             // Uses the capped trueDt when physics is on, so this never drops below about 16.7 (1 /
             // 0.06). With trueDt at 0 it gives infinity.
-            m_trueUps = (1.0f / (float)trueDt);
+            m_trueUps = (1.0f / trueDt);
         }
 
         #endregion

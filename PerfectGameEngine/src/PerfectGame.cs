@@ -291,7 +291,7 @@ namespace PerfectGameEngine
                     m_state.CreationString = "";
 
                     // Find the next state.
-                    bool findState = false;
+                    bool stateFound = false;
                     foreach (State state in m_states)
                     {
                         // Is this the one?
@@ -301,19 +301,19 @@ namespace PerfectGameEngine
                             // so it does not trigger again when that state returns.
                             m_state.ChangeToThisState = "";
                             m_state = state;
-                            findState = true;
+                            stateFound = true;
                             break;
                         }
                     }
 
                     // If the state hasn't been found and it isn't "QUIT" we have a problem.
-                    if (findState == false && m_state.ChangeToThisState != "QUIT")
+                    if (stateFound == false && m_state.ChangeToThisState != "QUIT")
                     {
                         throw new Exception("Can't find state " + m_state.ChangeToThisState + "!");
                     }
 
                     //Enter the new state; on "QUIT" no state was found and none is entered.
-                    if (findState)
+                    if (stateFound)
                         m_state.enter(creationString);
 
                     // If the new state is quit, close the game.
@@ -389,7 +389,7 @@ namespace PerfectGameEngine
                     realFps = 1000 / gameTime.ElapsedGameTime.Milliseconds;
                 }
 
-                string text = " State: " + m_state.ToString() +
+                string statsText = " State: " + m_state.ToString() +
                             "\n Nr of entities: " + World.Instance.getNrOfEntities() +
                             "\n Nr of nodes: " + World.Instance.getNrOfGroundNodes() +
                             "\n Nr of lines: " + World.Instance.getNrOfGroundLines() +
@@ -406,7 +406,7 @@ namespace PerfectGameEngine
                             "\n Physics on: " + m_physicsOn +
                             "\n Render on: " + m_renderOn +
                             "\n";
-                DebugTextWriter.Instance.drawString(text, new Vector2(20, 20));
+                DebugTextWriter.Instance.drawString(statsText, new Vector2(20, 20));
             }
 
             this.IsMouseVisible = m_showStats;

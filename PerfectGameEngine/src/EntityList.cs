@@ -126,8 +126,7 @@ namespace PerfectGameEngine
             for (int i = 0; i < m_ents.Count; i++)
             {
                 // Names follow list order, so index 2 of list "Ball" becomes "Entity_Ball_2".
-                string name = "Entity_" + m_name + "_" + i;
-                m_ents[i].Name = name;
+                m_ents[i].Name = "Entity_" + m_name + "_" + i;
             }
         }
 

@@ -414,9 +414,8 @@ namespace PerfectGameEngine
             List<Entity> getall = new List<Entity>();
             foreach ( EntityList el in m_entityLists )
             {
-                List<Entity> ents = el.getEnts();
                 // append
-                getall.AddRange( ents );
+                getall.AddRange( el.getEnts() );
             }
 
             return getall;
@@ -465,13 +464,11 @@ namespace PerfectGameEngine
         {
             for ( int i = 0; i < m_groundNodes.Count; ++i )
             {
-                string name = "GroundNode" + i.ToString();
-                m_groundNodes[ i ].Name = name;
+                m_groundNodes[ i ].Name = "GroundNode" + i.ToString();
             }
             for ( int i = 0; i < m_groundLines.Count; ++i )
             {
-                string name = "GroundLine" + i.ToString();
-                m_groundLines[ i ].Name = name;
+                m_groundLines[ i ].Name = "GroundLine" + i.ToString();
             }
             foreach ( EntityList el in m_entityLists )
             {
@@ -489,8 +486,7 @@ namespace PerfectGameEngine
             {
                 if ( el.Name == entityListName )
                 {
-                    MeasureData mr = el.findClosest( type, position, ignoreThis );
-                    return mr;
+                    return el.findClosest( type, position, ignoreThis );
                 }
             }
             return null;

@@ -132,10 +132,10 @@ namespace PerfectGameEngine
 
         public MeasureData findClosest(Type type, Microsoft.Xna.Framework.Vector2 position, Entity ignoreThis)
         {
-            float shortestFar = float.PositiveInfinity;
-            float sqrtFar = 0;
+            float shortestSquaredDistance = float.PositiveInfinity;
+            float squaredDistance = 0;
             
-            Entity theEntity = null;
+            Entity closestEntity = null;
 
             foreach (Entity ent in m_ents)
             {
@@ -145,21 +145,21 @@ namespace PerfectGameEngine
                     if (ent.GetType() == type && ent != ignoreThis)
                     {
                         // Uses the cached position from the last render, not the body.
-                        sqrtFar = (float)Math.Pow(position.X - ent.X, 2) + (float)Math.Pow(position.Y - ent.Y, 2);
+                        squaredDistance = (float)Math.Pow(position.X - ent.X, 2) + (float)Math.Pow(position.Y - ent.Y, 2);
 
-                        if (sqrtFar < shortestFar)
+                        if (squaredDistance < shortestSquaredDistance)
                         {
-                            shortestFar = sqrtFar;
-                            theEntity = ent;
+                            shortestSquaredDistance = squaredDistance;
+                            closestEntity = ent;
                         }
                     }
                 }
             }
 
             MeasureData ret = new MeasureData();
-            ret.entity = theEntity;
+            ret.entity = closestEntity;
             // With no match, entity is null and distance is positive infinity.
-            ret.distance = (float)Math.Pow(shortestFar, 0.5f);
+            ret.distance = (float)Math.Pow(shortestSquaredDistance, 0.5f);
 
             return ret;
         }

@@ -411,14 +411,14 @@ namespace PerfectGameEngine
 
         public List<Entity> getAllEnts()
         {
-            List<Entity> getall = new List<Entity>();
+            List<Entity> allEnts = new List<Entity>();
             foreach ( EntityList el in m_entityLists )
             {
                 // append
-                getall.AddRange( el.getEnts() );
+                allEnts.AddRange( el.getEnts() );
             }
 
-            return getall;
+            return allEnts;
         }
 
         public int getNrOfEntities()

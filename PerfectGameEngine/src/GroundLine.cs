@@ -60,24 +60,24 @@ namespace PerfectGameEngine
         public void onGroundNodeChangeEvent(object o, EventArgs args)
         {
             // Events carrying any other argument type are ignored.
-            GroundNodeChangeEventArgs a = (args as GroundNodeChangeEventArgs);
-            if (a != null)
+            GroundNodeChangeEventArgs nodeChange = (args as GroundNodeChangeEventArgs);
+            if (nodeChange != null)
             {
                 // Position changes from nodes other than the two endpoints are ignored; a delete
                 // from any node this line listens to removes the line.
-                if (a.TheKindOfChange == GroundNodeChangeEventArgs.KindOfChange.Position && (o == m_previousGroundNode || o == m_nextGroundNode))
+                if (nodeChange.TheKindOfChange == GroundNodeChangeEventArgs.KindOfChange.Position && (o == m_previousGroundNode || o == m_nextGroundNode))
                 {
                     updateBodyPosition();
                 }
-                else if (a.TheKindOfChange == GroundNodeChangeEventArgs.KindOfChange.Deleted)
+                else if (nodeChange.TheKindOfChange == GroundNodeChangeEventArgs.KindOfChange.Deleted)
                 {
                     deleteMe();
                 }
-                else if (a.TheKindOfChange == GroundNodeChangeEventArgs.KindOfChange.NewNextNode && o == m_previousGroundNode)
+                else if (nodeChange.TheKindOfChange == GroundNodeChangeEventArgs.KindOfChange.NewNextNode && o == m_previousGroundNode)
                 {
                         deleteMe();
                 }
-                else if (a.TheKindOfChange == GroundNodeChangeEventArgs.KindOfChange.NewPreviousNode && o == m_nextGroundNode)
+                else if (nodeChange.TheKindOfChange == GroundNodeChangeEventArgs.KindOfChange.NewPreviousNode && o == m_nextGroundNode)
                 {
                         deleteMe();
                 }

@@ -46,11 +46,11 @@ namespace PerfectGameEngine
             lock (m_groundEffects)
             {
                 // Reverse loop so RemoveAt does not skip the element after a removed one.
-                for (int a = m_groundEffects.Count - 1; a >= 0; a--)
+                for (int i = m_groundEffects.Count - 1; i >= 0; i--)
                 {
-                    if (m_groundEffects[a].LifeTime <= 0)
+                    if (m_groundEffects[i].LifeTime <= 0)
                     {
-                        m_groundEffects.RemoveAt(a);
+                        m_groundEffects.RemoveAt(i);
                     }
                 }
                 foreach (GroundEffect g in m_groundEffects)

@@ -27,7 +27,7 @@ namespace PerfectGameEngine
         /// <summary>
         /// Collisions reported by the physics engine, gathered until the next update.
         /// </summary>
-        protected List<Physics2DDotNet.CollisionEventArgs> m_e = new List<Physics2DDotNet.CollisionEventArgs>();
+        protected List<Physics2DDotNet.CollisionEventArgs> m_collisions = new List<Physics2DDotNet.CollisionEventArgs>();
         protected float m_x;
         protected float m_y;
         protected float m_rotation;
@@ -102,7 +102,7 @@ namespace PerfectGameEngine
             m_physicsEngine = null;
             // A new list rather than Clear, so a list still held by an earlier event handler is
             // not shared.
-            m_e = new List<Physics2DDotNet.CollisionEventArgs>();
+            m_collisions = new List<Physics2DDotNet.CollisionEventArgs>();
             m_renderable = null;
             m_body = null;
             m_soundBank = null;
@@ -151,14 +151,14 @@ namespace PerfectGameEngine
 
                 // Handled and cleared under the lock that bodyCollided takes, so no collision
                 // reported in between is cleared unhandled.
-                lock (m_e)
+                lock (m_collisions)
                 {
-                    if (m_e.Count > 0)
+                    if (m_collisions.Count > 0)
                     {
                         collisionHandling();
                     }
                     // Collisions are dropped after one update whether or not they were handled.
-                    m_e.Clear();
+                    m_collisions.Clear();
                 }
             }
         }
@@ -181,9 +181,9 @@ namespace PerfectGameEngine
         public void bodyCollided(object sender, CollisionEventArgs e)
         {
             // Collision events may come from another thread, so additions are locked.
-            lock (m_e)
+            lock (m_collisions)
             {
-                m_e.Add(e);
+                m_collisions.Add(e);
             }
         }
         

@@ -634,11 +634,11 @@ namespace TheGame
 
         public override void collisionHandling()
         {
-            // m_e is locked while iterating, so other code that locks it cannot change the list
+            // m_collisions is locked while iterating, so other code that locks it cannot change the list
             // mid-loop.
-            lock (m_e)
+            lock (m_collisions)
             {
-                foreach (CollisionEventArgs cea in m_e)
+                foreach (CollisionEventArgs cea in m_collisions)
                 {
                     if (cea != null)
                     {

@@ -10,7 +10,7 @@ namespace TheGame
 
     /// <summary>
     /// Base for creatures: it switches between CreatureMovement modes found by name and detects
-    /// ground, solid contacts and spiky lines from the contact list m_e.
+    /// ground, solid contacts and spiky lines from the contact list m_collisions.
     /// </summary>
     public abstract class Creature : Entity
     {
@@ -103,10 +103,10 @@ namespace TheGame
         private void checkCollisionWithSolidThing()
         {
             m_collisionWithSolidThing = false;
-            // Locked because m_e is used under this lock in checkForGround as well.
-            lock (m_e)
+            // Locked because m_collisions is used under this lock in checkForGround as well.
+            lock (m_collisions)
             {
-                foreach (CollisionEventArgs args in m_e)
+                foreach (CollisionEventArgs args in m_collisions)
                 {
                     if (args != null)
                     {
@@ -124,9 +124,9 @@ namespace TheGame
         {
             m_groundDown = false;
             m_onSpikyGround = false;
-            lock (m_e)
+            lock (m_collisions)
             {
-                foreach (CollisionEventArgs args in this.m_e)
+                foreach (CollisionEventArgs args in this.m_collisions)
                 {
                     Body other = args.Other;
                     // Probes 30 points, moving down one unit at a time below the ground point,
@@ -138,7 +138,7 @@ namespace TheGame
                 }
                 // With no contacts this frame, the last ground body is probed once more so brief
                 // contact gaps do not drop the grounded state.
-                if (m_e.Count == 0 && m_latestBody != null)
+                if (m_collisions.Count == 0 && m_latestBody != null)
                 {
                     groundDownSubCheck(m_latestBody, 0f);
                 }

@@ -92,10 +92,10 @@ namespace TheGame
         /// </summary>
         public override void control(float dt)
         {
-            // m_e is locked while it is counted; any entry in it marks this fruit for release.
-            lock (m_e)
+            // m_collisions is locked while it is counted; any entry in it marks this fruit for release.
+            lock (m_collisions)
             {
-                if (m_e.Count > 0)
+                if (m_collisions.Count > 0)
                 {
                     m_releaseMe = true;
                 }

@@ -63,9 +63,9 @@ namespace TheGame
 
         public override void collisionHandling()
         {
-            lock (m_e)
+            lock (m_collisions)
             {
-                foreach (CollisionEventArgs eArgs in m_e)
+                foreach (CollisionEventArgs eArgs in m_collisions)
                 {
                     if (eArgs == null)
                     {

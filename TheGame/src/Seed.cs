@@ -34,9 +34,9 @@ namespace TheGame
 
         public override void collisionHandling()
         {
-            lock (m_e)
+            lock (m_collisions)
             {
-                foreach (CollisionEventArgs args in m_e)
+                foreach (CollisionEventArgs args in m_collisions)
                 {
                     GroundLine line = args.Other.Tag as GroundLine;
                     if (line != null && !m_deleteMe)

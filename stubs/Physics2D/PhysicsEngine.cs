@@ -2,7 +2,7 @@
 // logics, the broad phase and the sequential-impulses solver. Only members the repository calls.
 //
 // Collided events: raised on the physics thread after every step, once per body and per touching pair, for as long
-// as the two bodies touch (Creature/AiCreature gather them in Entity.m_e and clear the list on each update).
+// as the two bodies touch (Creature/AiCreature gather them in Entity.m_collisions and clear the list on each update).
 // Update(dt, trueDt) advances the simulation by dt, the timer's fixed interval.
 using System;
 using System.Collections.Generic;

@@ -90,9 +90,9 @@ namespace EngineTests
 
         public override void collisionHandling()
         {
-            lock (m_e)
+            lock (m_collisions)
             {
-                foreach (CollisionEventArgs e in m_e)
+                foreach (CollisionEventArgs e in m_collisions)
                     Touched.Add(e.Other.Tag);
             }
         }
